@@ -22,6 +22,7 @@ public class Lang : MonoBehaviour
 	
 	public void Start ()
 	{
+		LocalizationManager.GetInstance().LoadStorage();
 		// Needs a Text component on this object.
 		string text = GTXTStorageLoc.Instance.Get (locID);
 		GetComponent<Text> ().text =text;

@@ -10,6 +10,7 @@ public class LangTextMesh : MonoBehaviour
 
     void Start()
     {
+        LocalizationManager.GetInstance().LoadStorage();
         // Looks up the text only once in Start; later changes to locID are not shown.
         this.textMesh.text = GTXTStorageLoc.Instance.Get(locID);
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Notifications;
 
 public class NotificationsScript : MonoBehaviour {
 	[NonSerialized]
@@ -10,6 +11,7 @@ public class NotificationsScript : MonoBehaviour {
 	private static string[] retentionMessages;
     
 	void Start () {
+		LocalizationManager.GetInstance().LoadStorage();
 		title=GTXTStorageLoc.Instance.Get("title");
 		string[] keysDay = {"notify_day_1",
 							"notify_day_2",
@@ -81,8 +83,10 @@ public class NotificationsScript : MonoBehaviour {
 	}
     
 	public static void ScheduleAt(String message, DateTime time, bool repeat) {
+		LocalNotificationService.Schedule(title, message, time, repeat);
     }
 
     private void CancelNotifications(){
+		LocalNotificationService.CancelAll();
 	}
 }

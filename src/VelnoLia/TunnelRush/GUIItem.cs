@@ -272,8 +272,8 @@ namespace VelnoLia.TunnelRush
                 Debug.Log("Animate In");
             }
             //Stop current transitions (so we can't animate in and out at the same time)
-            SimpleTweener.StopAndClean(transitionTween);
-            SimpleTweener.StopAndClean(delayTween);
+            SimpleTweener.Cancel(transitionTween);
+            SimpleTweener.Cancel(delayTween);
 
             //Clear tweens
             delayTween = null;
@@ -380,8 +380,8 @@ namespace VelnoLia.TunnelRush
         /// </summary>
         void AnimateOut(AnimType animType, float transitionTime, float delay, Easing easing, Vector2 outPos, Callback callback)
         {
-            SimpleTweener.StopAndClean(transitionTween);
-            SimpleTweener.StopAndClean(delayTween);
+            SimpleTweener.Cancel(transitionTween);
+            SimpleTweener.Cancel(delayTween);
 
             //Clear tweens
             delayTween = null;

@@ -31,7 +31,7 @@ namespace VelnoLia.TunnelRush {
 		/// </summary>
 		public void CacheUIItems ()
 		{
-			aniItems = GetComponentsInChildren<GUIItem> ();
+			aniItems = GetComponentsInChildren<GUIItem> (true);
 		}
 
 		public virtual void OnBeforeOpen ()
@@ -71,12 +71,12 @@ namespace VelnoLia.TunnelRush {
 			pendingTransitions = aniItems.Length;
 			onOutCompleted = complete;
 
-			if (direction == TransitionDirection.IN)
+			if (direction == TransitionDirection.Forward)
 				storedFocusItem = defaultUIItem;
 
 			if (aniItems.Length > 0) {
 				for (int i = 0; i < aniItems.Length; i++) {
-					if (direction == TransitionDirection.IN)
+					if (direction == TransitionDirection.Forward)
 						aniItems[i].PlayIn (ItemTransitionComplete, direction);
 					else
 						aniItems[i].PlayOut (ItemTransitionComplete, direction);
@@ -96,7 +96,7 @@ namespace VelnoLia.TunnelRush {
 			OnCloseStarted (direction);
 
 			if (EventSystem.current != null) {
-				if (direction == TransitionDirection.IN)
+				if (direction == TransitionDirection.Forward)
 					storedFocusItem = EventSystem.current.currentSelectedGameObject;
 
 				EventSystem.current.SetSelectedGameObject (null);
@@ -107,7 +107,7 @@ namespace VelnoLia.TunnelRush {
 
 			if (aniItems.Length > 0) {
 				for (int i = 0; i < aniItems.Length; i++) {
-					if (direction == TransitionDirection.IN)
+					if (direction == TransitionDirection.Forward)
 						aniItems[i].PlayOut (ItemHidComplete, direction);
 					else
 						aniItems[i].PlayIn (ItemHidComplete, direction);

@@ -136,7 +136,7 @@ namespace VelnoLia.TunnelRush
         // Reset the level and show the main menu
         void GoToMenus()
         {
-            MenuControl.ShowScreen("MainMenu");
+            MenuControl.OpenMenu("MainMenu");
 
             level.Reset ();
 
@@ -165,7 +165,7 @@ namespace VelnoLia.TunnelRush
             level.StartNewRun();
             currentState = GameState.Playing;
 
-            MenuControl.ShowScreen("HUD");
+            MenuControl.OpenMenu("HUD");
 
 			SoundManager.PlayMusic(UnityEngine.Random.value >= 0.5f ? "GameLoop2" : "GameLoop1");
 
@@ -185,8 +185,8 @@ namespace VelnoLia.TunnelRush
 
 					PlayerPrefs.SetInt("Info.Count", adCount);
 
-					MenuControl.CloseCurrent(null);
-					MenuControl.ShowScreen("HUD");
+					MenuControl.CloseMenu(null);
+					MenuControl.OpenMenu("HUD");
 
 					SoundManager.StopLowPassFilter();
 
@@ -204,12 +204,12 @@ namespace VelnoLia.TunnelRush
 
 			PlayerPrefs.SetInt("Info.Deaths", deathCount);
 
-			if(AdvertManager.IsRewardAvailable()) {
-				MenuControl.ShowScreen("RestartMenu");
+			if(AdmobScript.IsAnyAdReady()) {
+				MenuControl.OpenMenu("ReviveScreen");
 			}
 			else
 			{
-				MenuControl.ShowScreen("ReviveScreen");
+				MenuControl.OpenMenu("RestartMenu");
 			}
         }
 
@@ -223,7 +223,7 @@ namespace VelnoLia.TunnelRush
 				ResumeGame();
 			}
 
-			MenuControl.HideAll();
+			MenuControl.CloseAll();
 
             // Paused blocks gameplay updates during the fade; GoToMenus sets InMenus when the fade
             // finishes.
@@ -248,7 +248,7 @@ namespace VelnoLia.TunnelRush
 				ResumeGame();
 			}
 
-			MenuControl.HideAll();
+			MenuControl.CloseAll();
 
 			currentState = GameState.Paused;
 
@@ -262,7 +262,7 @@ namespace VelnoLia.TunnelRush
 		public void OnShowSettings()
         {
 			SoundManager.PlayOneShot("ButtonPress");
-			MenuControl.ShowScreen("SettingsScreen");
+			MenuControl.OpenMenu("SettingsScreen");
         }
 
 		public void EndRun()
@@ -279,7 +279,7 @@ namespace VelnoLia.TunnelRush
 			}
 
 			currentState = GameState.Dead;
-			MenuControl.HideAll();
+			MenuControl.CloseAll();
 			SoundManager.StartLowPassFilter(0.2f);
 
 			RevealScreen(2f);
@@ -300,7 +300,7 @@ namespace VelnoLia.TunnelRush
 			SoundManager.PlayOneShot("Pause");
 			SoundManager.StartLowPassFilter(0.5f);
 
-			MenuControl.ShowScreen("PauseMenu");
+			MenuControl.OpenMenu("PauseMenu");
 			AdmobScript.ShowAdAfterDelay(0.3f);
         }
 
@@ -313,7 +313,7 @@ namespace VelnoLia.TunnelRush
             SoundManager.PlayOneShot("Pause");
 			SoundManager.StopLowPassFilter();
 
-			MenuControl.CloseCurrent(null);
+			MenuControl.CloseMenu(null);
 
 		}
 
@@ -349,7 +349,7 @@ namespace VelnoLia.TunnelRush
 			screenFade.gameObject.SetActive (true);
 			screenFade.alpha = 0;
 			
-			curScreenFadeTween = SimpleTweener.Add (() => screenFade.alpha, 
+			curScreenFadeTween = SimpleTweener.PropertyTween (() => screenFade.alpha, 
 			                                        (x) => screenFade.alpha = x, 
 			                                        1, 
 			                                        time)
@@ -380,7 +380,7 @@ namespace VelnoLia.TunnelRush
             // tween.
             if (screenFade.gameObject.activeSelf)
             {
-                curScreenFadeTween = SimpleTweener.Add(() => screenFade.alpha, 
+                curScreenFadeTween = SimpleTweener.PropertyTween(() => screenFade.alpha, 
                                                        (x) => screenFade.alpha = x, 0, time)
                     .OnCompleted(() => {
                     curScreenFadeTween = null;

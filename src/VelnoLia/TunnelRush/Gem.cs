@@ -28,7 +28,7 @@ namespace VelnoLia.TunnelRush
 
             // The cast gives null if the "HUD" screen isn't a HUD, and the next line would then
             // throw.
-            HUD hud = MenuControl.FindScreen("HUD") as HUD;
+            HUD hud = MenuControl.GetScreen("HUD") as HUD;
 			
             hud.PulseGem();
         }

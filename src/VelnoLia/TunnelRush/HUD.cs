@@ -47,7 +47,7 @@ namespace VelnoLia.TunnelRush {
 			if(GameManager.LevelManager.TotalDistance < 50) {
 				controls.gameObject.SetActive(true);
                 // Getter always returns 1, so the fade restarts from full opacity after the delay.
-                SimpleTweener.Add(() => 1f, (x) => controls.alpha = x, 0, 1.5f).Delay(showArrowsTime)
+                SimpleTweener.PropertyTween(() => 1f, (x) => controls.alpha = x, 0, 1.5f).Delay(showArrowsTime)
 						.OnCompleted(() => controls.gameObject.SetActive(false));
 			}
 			else {
@@ -59,7 +59,7 @@ namespace VelnoLia.TunnelRush {
 		{
 			RectTransform distRect = distText.GetComponent<RectTransform> ();
 
-            SimpleTweener.Add(() => distRect.localScale, (x) => distRect.localScale = x, 1.5f*Vector3.one, 0.5f)
+            SimpleTweener.PropertyTween(() => distRect.localScale, (x) => distRect.localScale = x, 1.5f*Vector3.one, 0.5f)
            .Ease(Easing.EaseKick);
 		}
 
@@ -72,7 +72,7 @@ namespace VelnoLia.TunnelRush {
             // scale; each pulse restarts from scale 1.
             SimpleTweener.Cancel(tween);
 
-            tween = SimpleTweener.Add(() => Vector3.one, (x) => gemRect.localScale = x, 1.5f*Vector3.one, 0.5f)
+            tween = SimpleTweener.PropertyTween(() => Vector3.one, (x) => gemRect.localScale = x, 1.5f*Vector3.one, 0.5f)
             	.Ease(Easing.EaseKick);
 		}
 	}

@@ -40,8 +40,8 @@ namespace VelnoLia.TunnelRush
 			// instead of stacking tweens.
 			if ( currentlyRunning ) {
 				// If the popup is running then we want to cancel the animations
-				SimpleTweener.CancelTween( fadeTween );
-				SimpleTweener.CancelTween( rotationTween );
+				SimpleTweener.Cancel( fadeTween );
+				SimpleTweener.Cancel( rotationTween );
 			}
 			currentlyRunning = true;
 
@@ -51,13 +51,13 @@ namespace VelnoLia.TunnelRush
 
 			// Fade tween
 			// Maintains a reference to the current fade tween so it can be cancelled if necessary
-			fadeTween = SimpleTweener.ValueTo(
+			fadeTween = SimpleTweener.PropertyTween(
 				AlphaGetter, AlphaSetter,
 				1f, fadeTime
 			).OnCompleted( delegate {
 				// The fade-out replaces the stored fade tween, so a later cancel stops whichever
 				// half is running.
-				fadeTween = SimpleTweener.ValueTo(
+				fadeTween = SimpleTweener.PropertyTween(
 					AlphaGetter, AlphaSetter,
 					0f, fadeTime
 				).Delay( duration )
@@ -74,7 +74,7 @@ namespace VelnoLia.TunnelRush
 			};
 			// The getter always returns -90, so each show starts the flip from edge-on no matter
 			// where a cancelled rotation stopped.
-			rotationTween = SimpleTweener.ValueTo(
+			rotationTween = SimpleTweener.PropertyTween(
 				delegate { return -90f; },
 				XRotSetter,
 				0f, // Target x rotation is 0 (main world space rotation)
@@ -83,7 +83,7 @@ namespace VelnoLia.TunnelRush
 				.OnCompleted( delegate {
 				// The flip back to -90 is delayed by the same duration as the fade-out, so both
 				// halves end together.
-				rotationTween = SimpleTweener.ValueTo(
+				rotationTween = SimpleTweener.PropertyTween(
 					XRotGetter,
 					XRotSetter,
 					-90f,

@@ -204,7 +204,7 @@ namespace VelnoLia.TunnelRush
 		{
 			float distance;
 			// In the menu the tunnel runs at 20 units per second whatever the player's speed.
-			if ( GameManager.CurrentState == GameState.MenuScreen ) {
+			if ( GameManager.CurrentState == GameManager.GameState.InMenus ) {
 				// Auto-run is slower in the menu
 				distance = 20f * Time.deltaTime;
 			} else {

@@ -40,8 +40,8 @@ namespace VelnoLia.TunnelRush {
 
 			// Running tweens are cancelled so an interrupted Show or Hide does not fight over
 			// alpha or rotation.
-			SimpleTweener.RemoveTween(fadeTween);
-			SimpleTweener.RemoveTween(spinTween);
+			SimpleTweener.Cancel(fadeTween);
+			SimpleTweener.Cancel(spinTween);
 			// A fade of 0 is instant, and the callback runs synchronously.
 			if (fade == 0f) {
 				canvasGroup.alpha = 1f;
@@ -51,9 +51,9 @@ namespace VelnoLia.TunnelRush {
 			} else {
 				// The fade starts from the current alpha, but the spin always restarts at 90
 				// degrees.
-				fadeTween = SimpleTweener.CreateTween (() => CanvasGroup.alpha, x => CanvasGroup.alpha = x, 1f, fade).OnCompleted(callback).UseRealTime (true);
+				fadeTween = SimpleTweener.PropertyTween (() => CanvasGroup.alpha, x => CanvasGroup.alpha = x, 1f, fade).OnCompleted(callback).UseRealTime (true);
 				if (panel != null) {
-					spinTween = SimpleTweener.CreateTween (()=>new Vector3(90, 0, 0), x => panel.localEulerAngles = x, Vector3.zero, fade ).UseRealTime (true);
+					spinTween = SimpleTweener.PropertyTween (()=>new Vector3(90, 0, 0), x => panel.localEulerAngles = x, Vector3.zero, fade ).UseRealTime (true);
 				}
 			}
 
@@ -62,8 +62,8 @@ namespace VelnoLia.TunnelRush {
 		}
 
 		public virtual void Hide(float fade, TransitionDirection direction = TransitionDirection.Back, Callback callback = null) {
-			SimpleTweener.RemoveTween(fadeTween);
-			SimpleTweener.RemoveTween(spinTween);
+			SimpleTweener.Cancel(fadeTween);
+			SimpleTweener.Cancel(spinTween);
 			if (fade == 0f) {
 				canvasGroup.alpha = 0f;
 				this.gameObject.SetActive (false);
@@ -73,13 +73,13 @@ namespace VelnoLia.TunnelRush {
 			} else {
 				// The object is deactivated only when the fade completes, and then the callback
 				// runs.
-				fadeTween = SimpleTweener.CreateTween (()=> CanvasGroup.alpha, x => CanvasGroup.alpha = x, 0f, fade).UseRealTime (true).OnCompleted (() => {
+				fadeTween = SimpleTweener.PropertyTween (()=> CanvasGroup.alpha, x => CanvasGroup.alpha = x, 0f, fade).UseRealTime (true).OnCompleted (() => {
 					this.gameObject.SetActive (false);
 					if (callback != null)
 						callback();
 				});
 				if (panel != null) {
-					spinTween = SimpleTweener.CreateTween (()=>Vector3.zero, x => panel.localEulerAngles = x, new Vector3(90, 0, 0), fade).UseRealTime (true);
+					spinTween = SimpleTweener.PropertyTween (()=>Vector3.zero, x => panel.localEulerAngles = x, new Vector3(90, 0, 0), fade).UseRealTime (true);
 				}
 			}
 		}

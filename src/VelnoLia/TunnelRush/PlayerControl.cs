@@ -218,7 +218,7 @@ namespace VelnoLia.TunnelRush
 							// extra-life and timer checks above.
 							if(!isInvincible)
 							{
-								SoundManager.Play("Explosion");
+								SoundManager.PlayOneShot("Explosion");
 								// player dead...
 								isDead = true;
 								Camera.main.SendMessage("Shake", 0.5f, SendMessageOptions.DontRequireReceiver);

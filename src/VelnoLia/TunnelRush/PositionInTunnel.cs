@@ -25,7 +25,7 @@ namespace VelnoLia.TunnelRush
             Vector3 pos = basePos;
 			// Subtracting the camera offset keeps the path relative to the view rather than to the
 			// world origin.
-			pos += GameManager.LevelManager.GetOffsetForDistance(z) - GameManager.LevelManager.CameraOffset;
+			pos += GameManager.LevelManager.GetBendOffset(z) - GameManager.LevelManager.CameraOffset;
 			pos.z = z;
 			transform.position = pos;
 		}

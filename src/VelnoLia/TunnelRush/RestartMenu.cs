@@ -32,19 +32,19 @@ namespace VelnoLia.TunnelRush
             
             // Each count rolls up from zero after a staggered delay, then punches its label when
             // finished.
-            SimpleTweener.AddTransform(() => 0,
+            SimpleTweener.PropertyTween<float>(() => 0,
                 x => distLbl.text = Mathf.CeilToInt(x) + "m", dist, 0.5f).Delay(0.2f)
                 .OnCompleted(() => DoPunchScale(distLbl.transform, 1.5f, 0.5f));
             
-            SimpleTweener.AddTransform(() => 0,
+            SimpleTweener.PropertyTween<float>(() => 0,
                 x => recordLbl.text = Mathf.CeilToInt(x) + "m", record, 0.5f).Delay(0.5f)
                 .OnCompleted(() => DoPunchScale(recordLbl.transform, 1.5f, 0.5f));
 
-            SimpleTweener.AddTransform(() => 0,
+            SimpleTweener.PropertyTween<float>(() => 0,
                 x => gemsLbl.text = Mathf.CeilToInt(x).ToString(), gems, 0.5f).Delay(0.8f)
                 .OnCompleted(() => DoPunchScale(gemsLbl.transform, 1.5f, 0.5f));
 
-            SimpleTweener.AddTransform(() => 0,
+            SimpleTweener.PropertyTween<float>(() => 0,
                 x => scoreLbl.text = Mathf.CeilToInt(x).ToString(), finalScore, 1f).Delay(1.5f)
                 .OnCompleted(() => DoPunchScale(scoreLbl.transform, 1.5f, 0.8f));
         }
@@ -55,7 +55,7 @@ namespace VelnoLia.TunnelRush
         /// </summary>
         void DoPunchScale(Transform item, float baseScale, float animLen)
         {
-            SimpleTweener.AddTransform(() => item.localScale,
+            SimpleTweener.PropertyTween(() => item.localScale,
                 x => item.localScale = x, baseScale * item.localScale, animLen)
                 .Ease(Easing.EaseKick);
         }

@@ -38,7 +38,7 @@ namespace VelnoLia.TunnelRush
 
         public void DontRevive()
         {
-            MenuControl.ShowMenu("RestartMenu", null);
+            MenuControl.OpenMenu("RestartMenu", null);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace VelnoLia.TunnelRush
         
         public override void OnBeforeOpen()
         {
-            GetComponentInChildren<VolumeButton>().settings = this;
+            GetComponentInChildren<VolumeButton>(true).settings = this;
 
             confirmDialog = transform.Find("ConfirmDialog").GetComponent<RectTransform>();
             confirmCG = confirmDialog.GetComponent<CanvasGroup>();
@@ -37,7 +37,7 @@ namespace VelnoLia.TunnelRush
         {
             // gah, can't do this in Start() since we need the audiomixer to be fully set up...
             float vol = PlayerPrefs.GetFloat("AudioVol", 0.7f);
-            GetComponentInChildren<VolumeButton>().SetVolume(vol);
+            GetComponentInChildren<VolumeButton>(true).SetVolume(vol);
         }
 
         /// <summary>
@@ -100,12 +100,12 @@ namespace VelnoLia.TunnelRush
 
         public void OpenConfirmDialog()
         {
-            SoundManager.Play("ButtonPress");
+            SoundManager.PlayOneShot("ButtonPress");
 
             confirmDialog.gameObject.SetActive(true);
             confirmCG.alpha = 0;
             // Fades the dialog in while sliding it down 50 units.
-            SimpleTweener.AddTransform(() => 0f,
+            SimpleTweener.PropertyTween(() => 0f,
                 i => {
                     confirmCG.alpha = i;
 					confirmDialog.anchoredPosition = -50f * i * Vector2.up;
@@ -114,10 +114,10 @@ namespace VelnoLia.TunnelRush
 
         public void CloseConfirmDialog()
         {
-            SoundManager.Play("ButtonPress");
+            SoundManager.PlayOneShot("ButtonPress");
             
             // Runs the open animation in reverse, and hides the dialog only when it finishes.
-            SimpleTweener.AddTransform(() => 1f,
+            SimpleTweener.PropertyTween(() => 1f,
                 i =>
                 {
                     confirmCG.alpha = i;
@@ -128,8 +128,8 @@ namespace VelnoLia.TunnelRush
         
         public void GoBack()
         {
-            SoundManager.Play("ButtonPress");
-            MenuControl.ShowPrev(null);
+            SoundManager.PlayOneShot("ButtonPress");
+            MenuControl.CloseMenu(null);
         }
     }
 }

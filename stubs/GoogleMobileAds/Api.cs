@@ -1,0 +1,285 @@
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): an ad service that fills every load at once (or fails every load when Host.AdsFail) and shows ads synchronously. Not the real SDK.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
+namespace GoogleMobileAds.Api
+{
+	public static class MobileAds
+	{
+		internal static bool Initialized;
+		internal static string AppId;
+
+		public static void Initialize(string appId)
+		{
+			Initialized = true;
+			AppId = appId;
+		}
+
+		/// <summary>Stand-in only: clears the SDK state, every ad's counters and the rewarded video singleton.</summary>
+		internal static void Reset()
+		{
+			Initialized = false;
+			AppId = null;
+			BannerView.Reset();
+			InterstitialAd.Reset();
+			RewardBasedVideoAd.Reset();
+		}
+
+		/// <summary>Answers a load at once: OnAdLoaded, or OnAdFailedToLoad with "No fill" when Host.AdsFail.</summary>
+		internal static void Fill(object ad, EventHandler<EventArgs> loaded, EventHandler<AdFailedToLoadEventArgs> failed)
+		{
+			if (Host.AdsFail)
+			{
+				failed?.Invoke(ad, new AdFailedToLoadEventArgs { Message = "No fill" });
+				return;
+			}
+			loaded?.Invoke(ad, EventArgs.Empty);
+		}
+	}
+
+	public class AdRequest
+	{
+		private AdRequest()
+		{
+		}
+
+		public class Builder
+		{
+			public AdRequest Build()
+			{
+				return new AdRequest();
+			}
+		}
+	}
+
+	public class AdSize
+	{
+		public static readonly AdSize Banner = new AdSize(320, 50);
+
+		internal readonly int Width, Height;
+
+		private AdSize(int width, int height)
+		{
+			Width = width;
+			Height = height;
+		}
+	}
+
+	public enum AdPosition
+	{
+		Top,
+		Bottom
+	}
+
+	public class AdFailedToLoadEventArgs : EventArgs
+	{
+		public string Message { get; set; }
+	}
+
+	public class Reward : EventArgs
+	{
+		public string Type { get; set; }
+		public double Amount { get; set; }
+	}
+
+	public class BannerView
+	{
+		internal static int LoadCount;
+		internal static readonly List<BannerView> Live = new List<BannerView>();
+
+		internal readonly string AdUnitId;
+		internal readonly AdSize Size;
+		internal readonly AdPosition Position;
+		internal bool Loaded;
+		internal bool Visible = true;
+		internal bool Destroyed;
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdClosed;
+		public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+		{
+			AdUnitId = adUnitId;
+			Size = adSize;
+			Position = position;
+			Live.Add(this);
+		}
+
+		public void LoadAd(AdRequest request)
+		{
+			if (Destroyed)
+			{
+				return;
+			}
+			LoadCount++;
+			Loaded = !Host.AdsFail;
+			MobileAds.Fill(this, OnAdLoaded, OnAdFailedToLoad);
+		}
+
+		public void Show()
+		{
+			Visible = true;
+		}
+
+		public void Hide()
+		{
+			Visible = false;
+		}
+
+		public void Destroy()
+		{
+			Destroyed = true;
+			Loaded = false;
+			Visible = false;
+			Live.Remove(this);
+		}
+
+		internal static void Reset()
+		{
+			LoadCount = 0;
+			Live.Clear();
+		}
+	}
+
+	public class InterstitialAd
+	{
+		internal static int LoadCount;
+		internal static int ShowCount;
+
+		internal readonly string AdUnitId;
+		internal bool Destroyed;
+		private bool loaded;
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdClosed;
+		public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+		public InterstitialAd(string adUnitId)
+		{
+			AdUnitId = adUnitId;
+		}
+
+		public void LoadAd(AdRequest request)
+		{
+			if (Destroyed)
+			{
+				return;
+			}
+			LoadCount++;
+			loaded = !Host.AdsFail;
+			MobileAds.Fill(this, OnAdLoaded, OnAdFailedToLoad);
+		}
+
+		public bool IsLoaded()
+		{
+			return loaded && !Destroyed && !Host.AdsFail;
+		}
+
+		public void Show()
+		{
+			if (!IsLoaded())
+			{
+				return;
+			}
+			loaded = false;
+			ShowCount++;
+			OnAdOpening?.Invoke(this, EventArgs.Empty);
+			OnAdClosed?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void Destroy()
+		{
+			Destroyed = true;
+			loaded = false;
+		}
+
+		internal static void Reset()
+		{
+			LoadCount = 0;
+			ShowCount = 0;
+		}
+	}
+
+	/// <summary>The rewarded video singleton: one load at a time, each loaded video can be shown once.</summary>
+	public class RewardBasedVideoAd
+	{
+		private static RewardBasedVideoAd instance;
+
+		internal static int LoadCount;
+		internal static int ShowCount;
+		internal static int RewardCount;
+
+		internal string AdUnitId;
+		private bool loaded;
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdStarted;
+		public event EventHandler<Reward> OnAdRewarded;
+		public event EventHandler<EventArgs> OnAdClosed;
+		public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+		private RewardBasedVideoAd()
+		{
+		}
+
+		public static RewardBasedVideoAd Instance
+		{
+			get
+			{
+				if (instance == null)
+				{
+					instance = new RewardBasedVideoAd();
+				}
+				return instance;
+			}
+		}
+
+		public void LoadAd(AdRequest request, string adUnitId)
+		{
+			LoadCount++;
+			AdUnitId = adUnitId;
+			loaded = !Host.AdsFail;
+			MobileAds.Fill(this, OnAdLoaded, OnAdFailedToLoad);
+		}
+
+		public bool IsLoaded()
+		{
+			return loaded && !Host.AdsFail;
+		}
+
+		/// <summary>Plays the whole video at once: opening, started, rewarded, closed.</summary>
+		public void Show()
+		{
+			if (!IsLoaded())
+			{
+				return;
+			}
+			loaded = false;
+			ShowCount++;
+			OnAdOpening?.Invoke(this, EventArgs.Empty);
+			OnAdStarted?.Invoke(this, EventArgs.Empty);
+			RewardCount++;
+			OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+			OnAdClosed?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>Stand-in only: drops the singleton (its handlers and loaded video) and zeroes the counters.</summary>
+		internal static void Reset()
+		{
+			instance = null;
+			LoadCount = 0;
+			ShowCount = 0;
+			RewardCount = 0;
+		}
+	}
+}
