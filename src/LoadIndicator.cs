@@ -11,7 +11,7 @@ public void Start(){ }
 public void Update(){
 		// Only the z rotation is replaced each frame, derived from Time.time; x and y are
 		// preserved.
-		float num =  Mathf.PingPong( (Time.time * -(this.angle)) * this.speed , -(this.angle)  );
+		float num = -Mathf.PingPong( (Time.time * this.angle) * this.speed , this.angle  );
 		Vector3 eulerAngles= base.GetComponent<RectTransform>().localEulerAngles;eulerAngles.z = num;
 
 base.GetComponent<RectTransform>().localEulerAngles = eulerAngles;

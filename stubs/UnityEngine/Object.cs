@@ -31,7 +31,6 @@ namespace UnityEngine
 		Object Named { get { return this is Component c && c.go is object ? c.go : this; } }
 
 		public int GetInstanceID() { return instanceId; }
-
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static bool operator ==(Object a, Object b)
@@ -41,9 +40,7 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-
 		public static implicit operator bool(Object o) { return !IsNull(o); }
-
 		static bool IsNull(Object o) { return o is null || o.IsDestroyed; }
 
 		/// <summary>Called once when the object is destroyed, for stand-in subclasses that hold resources.</summary>
@@ -63,6 +60,7 @@ namespace UnityEngine
 			return copy;
 		}
 
+		/// <summary>Destroys the object at the end of the frame, or t seconds (scaled time) from now.</summary>
 		public static void Destroy(Object obj, float t = 0f)
 		{
 			if (!IsNull(obj))
@@ -72,15 +70,10 @@ namespace UnityEngine
 		}
 
 		public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
-
 		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target) { }
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return Clone(original, null, true, null);
-		}
+		public static T Instantiate<T>(T original) where T : Object { return Clone(original, null, true, null); }
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
@@ -98,7 +91,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Copies the whole hierarchy of a GameObject or Component with every component's fields, points the copies'
-		/// references into the copy where they led into the original, then wakes the copy as the engine does.
+		/// references into the copy where they led into the original, then wakes the copy as the engine does. Without a
+		/// parent the copy is a root object with the original's world position, rotation and scale.
 		/// </summary>
 		static T Clone<T>(T original, Transform parent, bool worldPositionStays, Action<Transform> place) where T : Object
 		{
@@ -115,51 +109,39 @@ namespace UnityEngine
 			}
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = source.CloneTree(map);
-			foreach (Object copy in map.Values)
+			foreach (Component copy in map.Values.OfType<Component>().Where(c => !(c is Transform)))
 			{
-				if (copy is Component component && !(copy is Transform))
-				{
-					component.Repoint(map);
-				}
+				copy.Repoint(map);
 			}
 			root.name = source.name + "(Clone)";
-			Transform rt = root.tr;
 			if (worldPositionStays)
 			{
-				rt.localPosition = source.tr.position;
-				rt.localRotation = source.tr.rotation;
-				rt.localScale = source.tr.lossyScale;
+				root.tr.localPosition = source.tr.position;
+				root.tr.localRotation = source.tr.rotation;
+				root.tr.localScale = source.tr.lossyScale;
 			}
-			place?.Invoke(rt);
+			place?.Invoke(root.tr);
 			if (parent is object)
 			{
-				rt.SetParent(parent, worldPositionStays);
+				root.tr.SetParent(parent, worldPositionStays);
 			}
 			root.RefreshActive();
 			return (T)map[original];
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return Host.LiveObjects(type).FirstOrDefault(); }
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return Host.LiveObjects(typeof(T)).Cast<T>().ToArray();
-		}
+		public static T[] FindObjectsOfType<T>() where T : Object { return Host.LiveObjects(typeof(T)).Cast<T>().ToArray(); }
 	}
 
 	public sealed class GameObject : Object
 	{
 		internal List<Component> components = new List<Component>();
 		internal Transform tr;
-		bool active = true;
-		bool dying;
 		/// <summary>The activeInHierarchy that the components were last told about.</summary>
 		internal bool activeCached;
+		bool active = true;
+		bool dying;
 
 		public GameObject() : this("New Game Object") { }
 
@@ -186,6 +168,8 @@ namespace UnityEngine
 			get { return active && !dying && !IsDestroyed && (tr.parentT is null || tr.parentT.go.activeInHierarchy); }
 		}
 
+		public bool CompareTag(string tag) { return this.tag == tag; }
+
 		public void SetActive(bool value)
 		{
 			if (active != value)
@@ -195,9 +179,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
-		/// <summary>Sends Awake/OnEnable or OnDisable through this subtree where activeInHierarchy has changed.</summary>
+		/// <summary>Sends Awake/OnEnable or OnDisable through this subtree, parents first, where activeInHierarchy changed.</summary>
 		internal void RefreshActive()
 		{
 			bool now = activeInHierarchy;
@@ -224,12 +206,9 @@ namespace UnityEngine
 			}
 		}
 
-		public T AddComponent<T>() where T : Component
-		{
-			return (T)AddComponent(typeof(T));
-		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		/// <summary>Adds the component (after any [RequireComponent] types that are missing); a RectTransform replaces the Transform.</summary>
+		/// <summary>Adds the component (after the [RequireComponent] types it lacks); a RectTransform replaces the Transform.</summary>
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType is null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
@@ -288,59 +267,30 @@ namespace UnityEngine
 				child.parentT = t;
 			}
 			components[components.IndexOf(old)] = t;
-			tr = t;
 			old.IsDestroyed = true;
-			return t;
+			return tr = t;
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-
 		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-
 		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
-
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			Collect(typeof(T), includeInactive, true, found);
-			return (T)(object)found.FirstOrDefault();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			Collect(typeof(T), includeInactive, false, found);
-			return found.Cast<T>().ToArray();
-		}
+		public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)Collect(typeof(T), includeInactive, true).FirstOrDefault(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Collect(typeof(T), includeInactive, false).Cast<T>().ToArray(); }
 
 		/// <summary>Depth first from this object; without includeInactive, objects not active in the hierarchy are skipped.</summary>
-		void Collect(Type type, bool includeInactive, bool firstOnly, List<Component> found)
+		List<Component> Collect(Type type, bool includeInactive, bool firstOnly, List<Component> found = null)
 		{
-			if (!includeInactive && !activeInHierarchy)
+			found = found ?? new List<Component>();
+			if (includeInactive || activeInHierarchy)
 			{
-				return;
-			}
-			foreach (Component c in components)
-			{
-				if (type.IsInstanceOfType(c))
+				found.AddRange(firstOnly ? components.Where(type.IsInstanceOfType).Take(1) : components.Where(type.IsInstanceOfType));
+				for (int i = 0; i < tr.children.Count && !(firstOnly && found.Count > 0); i++)
 				{
-					found.Add(c);
-					if (firstOnly)
-					{
-						return;
-					}
+					tr.children[i].go.Collect(type, includeInactive, firstOnly, found);
 				}
 			}
-			foreach (Transform child in tr.children)
-			{
-				child.go.Collect(type, includeInactive, firstOnly, found);
-				if (firstOnly && found.Count > 0)
-				{
-					return;
-				}
-			}
+			return found;
 		}
 
 		public T GetComponentInParent<T>()
@@ -358,7 +308,7 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-		/// <summary>Calls the named method (any access, with the value if it takes one) on every MonoBehaviour here.</summary>
+		/// <summary>Calls the named method (any access; given the value if it takes a parameter) on every MonoBehaviour here.</summary>
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
@@ -383,10 +333,6 @@ namespace UnityEngine
 		/// <summary>Disables the subtree (OnDisable), then destroys its components (OnDestroy) and children.</summary>
 		internal override void Kill()
 		{
-			if (IsDestroyed)
-			{
-				return;
-			}
 			dying = true;
 			RefreshActive();
 			tr.parentT?.children.Remove(tr);
@@ -404,8 +350,7 @@ namespace UnityEngine
 			{
 				child.go.KillTree();
 			}
-			IsDestroyed = true;
-			OnDestroyed();
+			base.Kill();
 		}
 
 		internal GameObject CloneTree(Dictionary<Object, Object> map)
@@ -485,6 +430,7 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The copy's value: a mapped object, or a fresh array or List with mapped items; other values are kept.</summary>
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o)
@@ -494,12 +440,9 @@ namespace UnityEngine
 			if (value is Array array)
 			{
 				Array copy = (Array)array.Clone();
-				if (array.Rank == 1 && !array.GetType().GetElementType().IsValueType)
+				for (int i = 0; array.Rank == 1 && !array.GetType().GetElementType().IsValueType && i < copy.Length; i++)
 				{
-					for (int i = 0; i < copy.Length; i++)
-					{
-						copy.SetValue(Remap(copy.GetValue(i), map), i);
-					}
+					copy.SetValue(Remap(copy.GetValue(i), map), i);
 				}
 				return copy;
 			}
@@ -561,7 +504,6 @@ namespace UnityEngine
 		}
 
 		internal override void OnActiveChanged() { Refresh(); }
-
 		internal override void ResetClone() { awoken = started = live = false; }
 
 		internal override void Kill()
@@ -577,7 +519,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		/// <summary>Runs the routine to its first yield now, then once a frame after Update (see Coroutine).</summary>
+		/// <summary>Runs the routine to its first yield now, then on later frames after Update (see Coroutine).</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine is null)
@@ -611,21 +553,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Calls the named method after time seconds of scaled time.</summary>
+		/// <summary>Calls the named method after time seconds of scaled time, even while the object is inactive.</summary>
 		public void Invoke(string methodName, float time) { Host.invokes.Add((this, methodName, Time.Current + time)); }
-
 		public void CancelInvoke() { Host.invokes.RemoveAll(i => ReferenceEquals(i.target, this)); }
-
-		public void CancelInvoke(string methodName)
-		{
-			Host.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Host.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName);
-		}
-
+		public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName); }
+		public bool IsInvoking(string methodName) { return Host.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName); }
 		public static void print(object message) { Debug.Log(message); }
 
 		internal override void OnActiveChanged()
@@ -647,17 +579,14 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
 			Host.Call(so, "Awake");
 			Host.Call(so, "OnEnable");
 			return so;
-		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
 		}
 	}
 
@@ -689,20 +618,15 @@ namespace UnityEngine
 				{
 					return false;
 				}
-				if (waitFor is Coroutine c)
-				{
-					return c.done;
-				}
-				return isDone is null || (bool)isDone.GetValue(waitFor);
+				return waitFor is Coroutine c ? c.done : isDone is null || (bool)isDone.GetValue(waitFor);
 			}
 		}
 
 		internal void Advance()
 		{
 			steppedFrame = Time.frameCount;
-			waitFor = null;
-			isDone = null;
-			bool more;
+			waitFor = isDone = null;
+			bool more = false;
 			try
 			{
 				more = routine.MoveNext();
@@ -710,7 +634,6 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				Debug.LogException(e);
-				more = false;
 			}
 			if (done)
 			{
@@ -731,20 +654,18 @@ namespace UnityEngine
 			{
 				waitFor = yielded;
 				isDone = property;
+				return;
 			}
-			else
+			Coroutine inner = yielded is IEnumerator nested ? owner.StartCoroutine(nested) : yielded as Coroutine;
+			if (inner is object)
 			{
-				Coroutine inner = yielded is IEnumerator nested ? owner.StartCoroutine(nested) : yielded as Coroutine;
-				if (inner is object)
-				{
-					waitFor = inner;
-					inner.waiter = this;
-				}
+				waitFor = inner;
+				inner.waiter = this;
 			}
 		}
 	}
 
-	/// <summary>Simulated time: only Host.Step advances it.</summary>
+	/// <summary>Simulated time: only Host.Step advances it. Inside FixedUpdate, time and deltaTime are the fixed step's.</summary>
 	public static class Time
 	{
 		internal static double now, fixedNow, unscaledNow;
@@ -753,7 +674,7 @@ namespace UnityEngine
 
 		internal static double Current { get { return inFixedStep ? fixedNow : now; } }
 
-		public static float time { get { return (float)(inFixedStep ? fixedNow : now); } }
+		public static float time { get { return (float)Current; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
 		public static float unscaledTime { get { return (float)unscaledNow; } }
 		public static float unscaledDeltaTime { get { return unscaledDelta; } }
@@ -773,8 +694,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Stand-in only: runs the engine's side. Step runs one frame: time, Start, fixed steps with FixedUpdate, Update,
-	/// coroutines, Invoke timers, LateUpdate, then the destroys due at the end of the frame.
+	/// Stand-in only: the engine's side, for the example and the tests. Step runs one frame: time, Start, the fixed steps
+	/// (FixedUpdate), Update, coroutines, Invoke timers, LateUpdate, then the destroys due at the end of the frame.
 	/// </summary>
 	public static class Host
 	{
@@ -799,14 +720,12 @@ namespace UnityEngine
 			Time.unscaledNow += dt;
 			Time.frameDelta = dt * Time.timeScale;
 			Time.now += Time.frameDelta;
-
 			for (int i = 0; i < behaviours.Count; i++)
 			{
-				Behaviour b = behaviours[i];
-				if (b.live && !b.started)
+				if (behaviours[i].live && !behaviours[i].started)
 				{
-					b.started = true;
-					Call(b, "Start");
+					behaviours[i].started = true;
+					Call(behaviours[i], "Start");
 				}
 			}
 			while (Time.fixedDeltaTime > 0f && Time.fixedNow + Time.fixedDeltaTime <= Time.now + 1e-6)
@@ -817,13 +736,11 @@ namespace UnityEngine
 				Time.inFixedStep = false;
 			}
 			Broadcast("Update");
-
 			for (int i = 0; i < coroutines.Count; i++)
 			{
-				Coroutine c = coroutines[i];
-				if (!c.done && c.Ready)
+				if (!coroutines[i].done && coroutines[i].Ready)
 				{
-					c.Advance();
+					coroutines[i].Advance();
 				}
 			}
 			coroutines.RemoveAll(c => c.done);
@@ -835,7 +752,6 @@ namespace UnityEngine
 				}
 			}
 			Broadcast("LateUpdate");
-
 			for (int i = 0; i < pending.Count; i++)
 			{
 				if (pending[i].due <= Time.now)
@@ -858,7 +774,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Destroys every object now and puts time, settings, input, prefs and the SDK stand-ins back to the start.</summary>
+		/// <summary>Destroys every object now; puts time, settings, input, prefs, shader globals and the SDK stand-ins back.</summary>
 		public static void Reset()
 		{
 			for (int i = 0; i < objects.Count; i++)
@@ -894,12 +810,9 @@ namespace UnityEngine
 		/// <summary>Sends OnApplicationPause(paused) to every active and enabled MonoBehaviour.</summary>
 		public static void ApplicationPause(bool paused)
 		{
-			foreach (Behaviour b in behaviours.ToArray())
+			foreach (Behaviour b in behaviours.Where(b => b is MonoBehaviour && b.live).ToArray())
 			{
-				if (b is MonoBehaviour && b.live)
-				{
-					Call(b, "OnApplicationPause", paused);
-				}
+				Call(b, "OnApplicationPause", paused);
 			}
 		}
 
@@ -917,37 +830,30 @@ namespace UnityEngine
 		{
 			for (int i = 0; i < behaviours.Count; i++)
 			{
-				Behaviour b = behaviours[i];
-				if (b.started && b.live)
+				if (behaviours[i].started && behaviours[i].live)
 				{
-					Call(b, message);
+					Call(behaviours[i], message);
 				}
 			}
 		}
 
 		internal static void DestroyNow(Object obj)
 		{
-			if (obj is null || obj.IsDestroyed)
-			{
-				return;
-			}
 			if (obj is Transform)
 			{
 				Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. Destroy the GameObject instead.");
-				return;
 			}
-			obj.Kill();
+			else if (obj is object && !obj.IsDestroyed)
+			{
+				obj.Kill();
+			}
 		}
 
-		/// <summary>Active GameObjects (creation order) of the type, or their components of the type.</summary>
+		/// <summary>Active GameObjects (in creation order) of the type, or their components of the type.</summary>
 		internal static IEnumerable<Object> LiveObjects(Type type)
 		{
-			foreach (GameObject g in objects.ToArray())
+			foreach (GameObject g in objects.Where(g => !g.IsDestroyed && g.activeInHierarchy).ToArray())
 			{
-				if (g.IsDestroyed || !g.activeInHierarchy)
-				{
-					continue;
-				}
 				if (type.IsInstanceOfType(g))
 				{
 					yield return g;
@@ -960,8 +866,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Calls a message (any access, found through the class chain) with the value if it takes a parameter. An
-		/// exception is printed and swallowed, as the engine does. False when the type has no such method.
+		/// Calls a message (any access, found through the class chain; given the value if it takes a parameter; a returned
+		/// IEnumerator runs as a coroutine). An exception is printed and the caller goes on. False when there is no method.
 		/// </summary>
 		internal static bool Call(object target, string name, object value = null)
 		{
@@ -982,8 +888,7 @@ namespace UnityEngine
 			try
 			{
 				object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
-				object result = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
-				if (result is IEnumerator routine && target is MonoBehaviour mb)
+				if (method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null) is IEnumerator routine && target is MonoBehaviour mb)
 				{
 					mb.StartCoroutine(routine);
 				}
@@ -995,7 +900,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>Fields (through the class chain, below the engine's own classes) that may hold objects, arrays or lists.</summary>
+		/// <summary>Instance fields (through the class chain, below Behaviour or Component) that may hold objects, arrays or lists.</summary>
 		internal static FieldInfo[] ReferenceFields(Type type)
 		{
 			if (!referenceFields.TryGetValue(type, out FieldInfo[] fields))

@@ -63,15 +63,8 @@ namespace UnityEngine
 		public Transform root { get { return parentT is null ? this : parentT.root; } }
 		public int childCount { get { return children.Count; } }
 
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return children.ToArray().GetEnumerator();
-		}
+		public Transform GetChild(int index) { return children[index]; }
+		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		/// <summary>Finds a child by name, or a descendant by a path such as "Panel/Distance"; inactive ones too.</summary>
 		public Transform Find(string n)
@@ -88,8 +81,13 @@ namespace UnityEngine
 			return t;
 		}
 
+		/// <summary>Moves this transform under p (last among its children), keeping the world pose if worldPositionStays.</summary>
 		public void SetParent(Transform p, bool worldPositionStays = true)
 		{
+			if (ReferenceEquals(p, parentT))
+			{
+				return;
+			}
 			for (Transform t = p; t is object; t = t.parentT)
 			{
 				if (ReferenceEquals(t, this))
@@ -128,25 +126,16 @@ namespace UnityEngine
 			return Divide(Quaternion.Inverse(localRotation) * (p - localPosition), localScale);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
+		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
+		/// <summary>Moves along the world axes, or (Space.Self) along this transform's rotated axes.</summary>
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			RotateBy(Quaternion.Euler(eulers), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			RotateBy(Quaternion.AngleAxis(angle, axis), relativeTo);
-		}
+		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) { RotateBy(Quaternion.Euler(eulers), relativeTo); }
+		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) { RotateBy(Quaternion.AngleAxis(angle, axis), relativeTo); }
 
 		void RotateBy(Quaternion q, Space relativeTo)
 		{
