@@ -84,6 +84,9 @@ public class MoreGameChecker : MonoBehaviour
 				} else {
 						// When the hash cannot be fetched, a previously cached list still counts
 						// as available.
+						if (localAppleExist) {
+								HasGames = true;
+						}
 						Debug.Log ("check md5 failed: " + wwwMD5.error);
 						yield break;
 				}
