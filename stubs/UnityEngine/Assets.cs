@@ -191,7 +191,9 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Fetches a URL: http and https on a background task, file:// from disk. Coroutines that yield it wait until isDone.
+	/// Fetches a URL: http and https through HttpClient, file:// from disk. The fetch ends before the constructor
+	/// returns, so it takes no simulated time and a run does not depend on the wall clock.
+	/// Coroutines that yield it resume on the next frame.
 	/// </summary>
 	public class WWW : IDisposable
 	{
@@ -219,7 +221,7 @@ namespace UnityEngine
 			}
 			else if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 			{
-				Task.Run(() => Fetch(url));
+				Fetch(url).Wait();
 			}
 			else
 			{
