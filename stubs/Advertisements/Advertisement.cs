@@ -30,11 +30,6 @@ namespace UnityEngine.Advertisements
 			get { return true; }
 		}
 
-		public static bool isInitialized
-		{
-			get { return initialized; }
-		}
-
 		public static void Initialize(string gameId, bool testMode)
 		{
 			GameId = gameId;

@@ -28,12 +28,12 @@ namespace GoogleMobileAds.Api
 			RewardBasedVideoAd.Reset();
 		}
 
-		/// <summary>Answers a load at once: OnAdLoaded, or OnAdFailedToLoad with "No fill" when Host.AdsFail.</summary>
+		/// <summary>Answers a load at once: OnAdLoaded, or OnAdFailedToLoad when Host.AdsFail.</summary>
 		internal static void Fill(object ad, EventHandler<EventArgs> loaded, EventHandler<AdFailedToLoadEventArgs> failed)
 		{
 			if (Host.AdsFail)
 			{
-				failed?.Invoke(ad, new AdFailedToLoadEventArgs { Message = "No fill" });
+				failed?.Invoke(ad, new AdFailedToLoadEventArgs());
 				return;
 			}
 			loaded?.Invoke(ad, EventArgs.Empty);
@@ -70,19 +70,15 @@ namespace GoogleMobileAds.Api
 
 	public enum AdPosition
 	{
-		Top,
-		Bottom
+		Top
 	}
 
 	public class AdFailedToLoadEventArgs : EventArgs
 	{
-		public string Message { get; set; }
 	}
 
 	public class Reward : EventArgs
 	{
-		public string Type { get; set; }
-		public double Amount { get; set; }
 	}
 
 	public class BannerView
@@ -93,8 +89,6 @@ namespace GoogleMobileAds.Api
 		internal readonly string AdUnitId;
 		internal readonly AdSize Size;
 		internal readonly AdPosition Position;
-		internal bool Loaded;
-		internal bool Visible = true;
 		internal bool Destroyed;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
@@ -118,25 +112,12 @@ namespace GoogleMobileAds.Api
 				return;
 			}
 			LoadCount++;
-			Loaded = !Host.AdsFail;
 			MobileAds.Fill(this, OnAdLoaded, OnAdFailedToLoad);
-		}
-
-		public void Show()
-		{
-			Visible = true;
-		}
-
-		public void Hide()
-		{
-			Visible = false;
 		}
 
 		public void Destroy()
 		{
 			Destroyed = true;
-			Loaded = false;
-			Visible = false;
 			Live.Remove(this);
 		}
 
@@ -269,7 +250,7 @@ namespace GoogleMobileAds.Api
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
 			OnAdStarted?.Invoke(this, EventArgs.Empty);
 			RewardCount++;
-			OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+			OnAdRewarded?.Invoke(this, new Reward());
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}
 

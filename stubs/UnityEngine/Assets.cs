@@ -74,15 +74,6 @@ namespace UnityEngine
 			return pixels[Repeat(x, w) + Repeat(y, h) * w];
 		}
 
-		public void SetPixel(int x, int y, Color color)
-		{
-			CheckReadable();
-			if (x >= 0 && x < w && y >= 0 && y < h)
-			{
-				pixels[x + y * w] = color;
-			}
-		}
-
 		static int Repeat(int v, int n) { return ((v % n) + n) % n; }
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
@@ -136,11 +127,9 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? string.Empty); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 
 		public byte[] bytes { get { return (byte[])data.Clone(); } }
-		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
 	}
 
 	/// <summary>Loads from the Resources folder beside the program (files copied to the build output).</summary>
@@ -149,11 +138,6 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object
 		{
 			return Load(path, typeof(T)) as T;
-		}
-
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
 		}
 
 		public static Object Load(string path, Type systemTypeInstance)
@@ -314,8 +298,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		static readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
 
-		public static Shader Find(string name) { return new Shader { name = name }; }
-
 		public static void SetGlobalFloat(string name, float value) { floats[name] = value; }
 		public static float GetGlobalFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
 		public static void SetGlobalVector(string name, Vector4 value) { vectors[name] = value; }
@@ -334,11 +316,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Material(Shader shader) { this.shader = shader; }
-
-		public Shader shader { get; set; }
-		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
 	}
 
 	public static class RenderSettings
@@ -371,8 +348,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
-		float vol = 1f;
 
 		public bool isPlaying
 		{
@@ -391,8 +366,6 @@ namespace UnityEngine
 			playing = clip != null;
 			startTime = Time.realtimeSinceStartup;
 		}
-
-		public void Stop() { playing = false; }
 
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 
@@ -425,7 +398,6 @@ namespace UnityEngine
 	public sealed class GUIText : Behaviour
 	{
 		public string text { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	public sealed class TextMesh : Component

@@ -25,7 +25,7 @@ namespace UnityEngine.Analytics
 {
 	public enum AnalyticsResult
 	{
-		Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform
+		Ok, InvalidData = 6
 	}
 
 	/// <summary>Records the custom events sent, in order, instead of sending them.</summary>
@@ -52,14 +52,8 @@ namespace UnityEngine.Analytics
 
 namespace UnityEngine.SceneManagement
 {
-	/// <summary>The stand-in has one scene, built in code.</summary>
-	public struct Scene
-	{
-		public string name { get { return "Main"; } }
-	}
-
+	/// <summary>Empty: the game's scripts import this namespace but call nothing in it.</summary>
 	public static class SceneManager
 	{
-		public static Scene GetActiveScene() { return new Scene(); }
 	}
 }

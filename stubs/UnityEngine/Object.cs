@@ -17,8 +17,6 @@ namespace UnityEngine
 	/// <summary>Base of everything the engine owns; a destroyed object equals null and tests false.</summary>
 	public class Object
 	{
-		static int lastId;
-		int instanceId = ++lastId;
 		string objectName = "";
 		internal bool IsDestroyed;
 
@@ -30,7 +28,6 @@ namespace UnityEngine
 
 		Object Named { get { return this is Component c && c.go is object ? c.go : this; } }
 
-		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static bool operator ==(Object a, Object b)
@@ -55,7 +52,6 @@ namespace UnityEngine
 		internal Object CloneRaw()
 		{
 			Object copy = (Object)MemberwiseClone();
-			copy.instanceId = ++lastId;
 			copy.IsDestroyed = false;
 			return copy;
 		}
@@ -70,7 +66,6 @@ namespace UnityEngine
 		}
 
 		public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T Instantiate<T>(T original) where T : Object { return Clone(original, null, true, null); }
@@ -82,11 +77,6 @@ namespace UnityEngine
 				t.position = position;
 				t.rotation = rotation;
 			});
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace = false) where T : Object
-		{
-			return Clone(original, parent, instantiateInWorldSpace, null);
 		}
 
 		/// <summary>
@@ -131,7 +121,6 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return Host.LiveObjects(type).FirstOrDefault(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return Host.LiveObjects(typeof(T)).Cast<T>().ToArray(); }
 	}
 
 	public sealed class GameObject : Object
@@ -142,8 +131,6 @@ namespace UnityEngine
 		internal bool activeCached;
 		bool active = true;
 		bool dying;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name, params Type[] components)
 		{
@@ -167,8 +154,6 @@ namespace UnityEngine
 		{
 			get { return active && !dying && !IsDestroyed && (tr.parentT is null || tr.parentT.go.activeInHierarchy); }
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -273,8 +258,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
-		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)Collect(typeof(T), includeInactive, true).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Collect(typeof(T), includeInactive, false).Cast<T>().ToArray(); }
 
@@ -305,8 +288,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		/// <summary>Calls the named method (any access; given the value if it takes a parameter) on every MonoBehaviour here.</summary>
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -392,20 +373,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
 
-		public string tag
-		{
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
-		public bool CompareTag(string tag) { return go.CompareTag(tag); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -481,8 +453,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return live; } }
-
 		/// <summary>Awake once when first active in the hierarchy, then OnEnable/OnDisable as active-and-enabled changes.</summary>
 		internal void Refresh()
 		{
@@ -537,14 +507,6 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine is object)
-			{
-				routine.done = true;
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in Host.coroutines)
@@ -556,8 +518,6 @@ namespace UnityEngine
 		/// <summary>Calls the named method after time seconds of scaled time, even while the object is inactive.</summary>
 		public void Invoke(string methodName, float time) { Host.invokes.Add((this, methodName, Time.Current + time)); }
 		public void CancelInvoke() { Host.invokes.RemoveAll(i => ReferenceEquals(i.target, this)); }
-		public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Host.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName); }
 		public static void print(object message) { Debug.Log(message); }
 
 		internal override void OnActiveChanged()
@@ -676,7 +636,6 @@ namespace UnityEngine
 
 		public static float time { get { return (float)Current; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
-		public static float unscaledTime { get { return (float)unscaledNow; } }
 		public static float unscaledDeltaTime { get { return unscaledDelta; } }
 		public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
 		public static float timeScale { get; set; } = 1f;
@@ -817,12 +776,6 @@ namespace UnityEngine
 		}
 
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
-
-		public static void SetTouches(params Touch[] touches)
-		{
-			Input.touches.Clear();
-			Input.touches.AddRange(touches);
-		}
 
 		public static void Seed(int seed) { Random.InitState(seed); }
 

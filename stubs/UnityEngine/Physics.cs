@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView { get; set; } = 60f;
-
 		/// <summary>The first enabled Camera on an active object tagged "MainCamera".</summary>
 		public static Camera main
 		{
@@ -62,8 +60,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public float distance { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
@@ -98,8 +94,7 @@ namespace UnityEngine
 					float t;
 					if (Enter(origin, dir, grown, out t) && t <= maxDistance && (!found || t < hitInfo.distance))
 					{
-						Vector3 centre = origin + t * dir;
-						hitInfo = new RaycastHit { collider = box, distance = t, point = Vector3.Max(b.min, Vector3.Min(b.max, centre)) };
+						hitInfo = new RaycastHit { collider = box, distance = t };
 						found = true;
 					}
 				}
@@ -136,19 +131,9 @@ namespace UnityEngine
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Interactable" };
 
-		public int value { get; set; }
-
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
-
 		public static int NameToLayer(string layerName)
 		{
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < names.Length ? names[layer] : "";
 		}
 	}
 }

@@ -11,9 +11,7 @@ namespace UnityEngine
 {
 	public class UnityException : Exception
 	{
-		public UnityException() { }
 		public UnityException(string message) : base(message) { }
-		public UnityException(string message, Exception innerException) : base(message, innerException) { }
 	}
 
 	/// <summary>In-memory preferences; a key holds one value of one type, and reading it as another type gives the default.</summary>
@@ -26,11 +24,8 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 
 		static T Get<T>(string key, T defaultValue)
 		{
@@ -41,8 +36,7 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
 	public enum SystemLanguage
@@ -118,16 +112,12 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
-	/// <summary>Input as the host delivers it: axes and touches are set through Host.SetAxis and Host.SetTouches.</summary>
+	/// <summary>Input as the host delivers it: axes are set through Host.SetAxis.</summary>
 	public static class Input
 	{
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
@@ -329,8 +319,5 @@ namespace UnityEngine
 		public Type m_Type1;
 		public Type m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-			: this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 }

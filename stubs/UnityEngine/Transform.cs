@@ -57,10 +57,7 @@ namespace UnityEngine
 			get { return parentT is null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Transform root { get { return parentT is null ? this : parentT.root; } }
 		public int childCount { get { return children.Count; } }
 
 		public Transform GetChild(int index) { return children[index]; }
@@ -134,7 +131,6 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) { RotateBy(Quaternion.Euler(eulers), relativeTo); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) { RotateBy(Quaternion.AngleAxis(angle, axis), relativeTo); }
 
 		void RotateBy(Quaternion q, Space relativeTo)

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke()
 		{
@@ -43,12 +41,10 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class AxisEventData : BaseEventData
 	{
-		public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
 	/// <summary>Keeps the selected UI object; the last enabled EventSystem is the current one.</summary>
@@ -122,10 +118,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		float m_FillAmount = 1f;
-
 		public Sprite sprite { get; set; }
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 	}
 
 	public class RawImage : MaskableGraphic
@@ -135,7 +128,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : UIBehaviour
 	{
-		public bool interactable { get; set; } = true;
 	}
 
 	public class Button : Selectable
@@ -219,8 +211,6 @@ namespace UnityEngine
 		float m_Alpha = 1f;
 
 		public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public sealed class CanvasRenderer : Component
