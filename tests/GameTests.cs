@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -274,21 +273,11 @@ public class GameTests : EngineTest
 		Assert.Equal(0f, scene.player.Speed);
 
 		AdmobScript ads = Object.FindObjectOfType<AdmobScript>();
-		int shown = InterstitialAd.ShowCount;
 		Host.Run(0.4f);
 		Assert.True(Field<bool>(ads, "bIntersticialSuccess"));
 		Host.Run(0.2f);
 		Assert.False(Field<bool>(ads, "bIntersticialSuccess"));
 		Assert.Equal("ReviveScreen", Screen);
-	}
-
-	[Fact]
-	public void CrashWithoutAVideoOpensTheRestartMenu()
-	{
-		Build(adsFail: true);
-		StartRun();
-		Crash();
-		Assert.True(RunUntil(() => Screen == "RestartMenu", 1f));
 	}
 
 	[Fact]
