@@ -138,7 +138,6 @@ public class TunnelRushScene
 		GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
 		canvas.SetActive(false);
 		canvas.AddComponent<Canvas>();
-		canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1080f, 1920f);
 
 		GameObject fade = UI("ScreenFade", canvas.transform, Vector2.zero);
 		fade.AddComponent<Image>().color = Color.black;
