@@ -54,6 +54,7 @@ public class Keyboard : MonoBehaviour
 	
 	public void Show ()
 	{
+		this.gameObject.SetActive (true);
 		StartCoroutine (ShowAnimation ());
 	}
 	

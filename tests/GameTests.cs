@@ -177,6 +177,27 @@ public class GameTests : EngineTest
 	}
 
 	[Fact]
+	public void OnAPhoneTiltAndTouchSteer()
+	{
+		Host.Platform = RuntimePlatform.Android;
+		Build();
+		StartRun();
+		scene.player.isInvincible = true;
+		Transform body = scene.player.transform.parent;
+		float before = body.eulerAngles.z;
+		Host.SetAcceleration(new Vector3(0.2f, 0f, 0f));
+		Host.Run(0.2f);
+		float tilted = Mathf.Repeat(body.eulerAngles.z - before + 180f, 360f) - 180f;
+
+		scene.player.inputMode = PlayerControl.MobileInputMode.Touch;
+		Host.SetTouches(new Vector2(100f, 500f));
+		before = body.eulerAngles.z;
+		Host.Run(0.2f);
+		float touched = Mathf.Repeat(body.eulerAngles.z - before + 180f, 360f) - 180f;
+		Assert.True(tilted * touched < 0f && Mathf.Abs(tilted) > 5f && Mathf.Abs(touched) > 5f, tilted + " vs " + touched);
+	}
+
+	[Fact]
 	public void GemPickupCountsPlaysAndPulses()
 	{
 		Build();
@@ -236,13 +257,13 @@ public class GameTests : EngineTest
 	}
 
 	[Fact]
-	public void InsideOutsideSwitchChangesBendMovesPlayerAndTurnsCamera()
+	public void ARunStartsOutsideTurnsInsideAfterTheGateAndOutsideAgain()
 	{
 		Build();
-		Transform prefabs = scene.prefabs.transform;
 		CameraLookAhead look = scene.camera.GetComponent<CameraLookAhead>();
-
-		Object.Instantiate(prefabs.Find("Outside").gameObject);
+		StartRun();
+		scene.player.isInvincible = true;
+		Host.Step(1f / 60f);
 		Assert.Equal(70f, scene.levelManager.bendAmp);
 		Assert.Equal(0.7f, scene.levelManager.bendFreq, 3);
 		Assert.Equal(8f * Vector3.up, scene.player.transform.localPosition);
@@ -250,12 +271,17 @@ public class GameTests : EngineTest
 		Host.Run(1f);
 		Assert.True(scene.camera.transform.up.y < -0.9f);
 
-		Object.Instantiate(prefabs.Find("Inside").gameObject);
+		float multiplier = scene.player.SpeedMultiplier;
+		Assert.True(RunUntil(() => scene.player.InsideTunnel, 30f));
+		Assert.True(scene.player.SpeedMultiplier > multiplier, "inside only after the gate");
 		Assert.Equal(50f, scene.levelManager.bendAmp);
 		Assert.Equal(8f * Vector3.down, scene.player.transform.localPosition);
-		Assert.True(scene.player.InsideTunnel && look.InsideTunnel);
 		Host.Run(1f);
+		Assert.True(scene.player.InsideTunnel && look.InsideTunnel);
 		Assert.True(scene.camera.transform.up.y > 0.9f);
+
+		Assert.True(RunUntil(() => !scene.player.InsideTunnel, 30f));
+		Assert.False(look.InsideTunnel);
 	}
 
 	[Fact]
@@ -377,12 +403,15 @@ public class GameTests : EngineTest
 	}
 
 	[Fact]
-	public void PauseStopsTimeAndResumeRestoresIt()
+	public void PauseStopsTimeMuffledAndResumeRestoresIt()
 	{
 		Build();
 		StartRun();
 		scene.player.isInvincible = true;
+		AudioLowPassFilter filter = scene.soundManager.transform.Find("Music").GetComponent<AudioLowPassFilter>();
+		Assert.False(filter.enabled);
 		Press("Pause");
+		Assert.True(filter.enabled);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(GameManager.GameState.Paused, GameManager.CurrentState);
 		Assert.Equal("PauseMenu", Screen);
@@ -513,6 +542,9 @@ public class GameTests : EngineTest
 		GUIScreen extra = AddScreen("Extra", canvas.transform);
 		MenuControl.AddScreen(extra);
 		Assert.True(MenuControl.HasScreen(extra));
+		MenuControl.OpenMenu("Extra");
+		Host.Run(1f);
+		Assert.True(MenuControl.IsActiveScreen("Extra"));
 	}
 
 	[Fact]

@@ -118,21 +118,30 @@ public class ServiceTests : EngineTest
 		mesh.locID = "loading";
 		mesh.textMesh = go.AddComponent<TextMesh>();
 		Host.Step(Dt);
-		Assert.Equal(("Verbindung fehlgeschlagen", "Hochladen fehlgeschlagen", "Wird geladen...", "Wird geladen...", "Hochladen abgeschlossen"),
+		Assert.Equal(L.de, GTXTStorageLoc.GetLanguage());
+		Func<string, string> get = id => GTXTStorageLoc.Instance.Get(id);
+		Assert.Equal((get("con_failed"), get("upl_fail"), get("loading"), get("loading"), get("upl_comp")),
 			(go.GetComponent<Text>().text, go.GetComponent<GUIText>().text, mesh.textMesh.text, Lang.strLoading, Lang.strUploadComplete));
+		Assert.NotEqual("con_failed", go.GetComponent<Text>().text);
 		Lang.strUploading = "kept";
 		var second = new GameObject("Second", typeof(RectTransform));
 		second.AddComponent<Text>();
 		second.AddComponent<Lang>().locID = "title";
 		Host.Step(Dt);
-		Assert.Equal(("Tunnel Rush", "kept"), (second.GetComponent<Text>().text, Lang.strUploading));
+		Assert.Equal((get("title"), "kept"), (second.GetComponent<Text>().text, Lang.strUploading));
+
+		Host.Language = S.English;
+		SetStatic(typeof(LocalizationManager), "instance", null);
+		LocalizationManager.GetInstance().LoadStorage();
+		Assert.NotEqual(go.GetComponent<Text>().text, get("con_failed"));
 	}
 
 	[Fact]
 	public void GetFormatsBreaksLinesAnswersUnknownIdsKeepsFirstDuplicate()
 	{
 		LocalizationManager.GetInstance().LoadStorage();
-		Assert.Equal("Daily challenge ready!\nTap to play.", GTXTStorageLoc.Instance.Get("notify_day_4"));
+		string lines = GTXTStorageLoc.Instance.Get("notify_day_4");
+		Assert.True(lines.Contains('\n') && !lines.Contains("\\n"), lines);
 		Assert.Equal("no_such_id", GTXTStorageLoc.Instance.Get("no_such_id"));
 		var store = new GTXTStorageLoc();
 		store.TxtComplete(new List<g.txt.TxtRow> { new g.txt.TXTFactory.TXTloc { id = "a", val = "Run {0}m\\n{1}!" }, new g.txt.TXTFactory.TXTloc { id = "a", val = "second" } });
@@ -515,7 +524,7 @@ public class ServiceTests : EngineTest
 		Host.ApplicationPause(true);
 		var queued = LocalNotificationService.Pending;
 		Assert.Equal(2, queued.Count);
-		Assert.All(queued, n => Assert.Equal("Tunnel Rush", n.Title));
+		Assert.All(queued, n => Assert.Equal(GTXTStorageLoc.Instance.Get("title"), n.Title));
 		Assert.Contains(queued[0].Message, Enumerable.Range(1, 4).Select(i => GTXTStorageLoc.Instance.Get("notify_rt_" + i)));
 		Assert.InRange((queued[0].FireTime - now).TotalSeconds, 299, 305);
 		Assert.Contains(queued[1].Message, Enumerable.Range(1, 4).Select(i => GTXTStorageLoc.Instance.Get("notify_day_" + i)));

@@ -4,7 +4,7 @@ using VelnoLia.TunnelRush;
 using Xunit;
 
 /// <summary>
-/// UI and scene components run from their Start/Update on the stand-in host (issue 5).
+/// UI and scene components run from their Start/Update on the stand-in host.
 /// </summary>
 public class UiTests : EngineTest
 {
@@ -123,6 +123,11 @@ public class UiTests : EngineTest
 		Assert.Equal(-200f, rt.anchoredPosition.y, 3);
 		Assert.False(kb.gameObject.activeSelf);
 		Assert.True(kb.blocker.activeSelf);
+
+		kb.Show();
+		Host.Run(0.3f, 0.05f);
+		Assert.True(kb.gameObject.activeSelf && kb.isVisible);
+		Assert.Equal(200f, rt.anchoredPosition.y, 3);
 	}
 
 	[Fact]

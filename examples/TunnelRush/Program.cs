@@ -93,9 +93,10 @@ public static class Program
 	private static void PrintStatus()
 	{
 		Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
-			"[{0,5:0.0}s] state={1} screen={2} distance={3:0}m gems={4} speed={5:0.0}",
+			"[{0,5:0.0}s] state={1} screen={2} distance={3:0}m gems={4} speed={5:0.0} {6}",
 			Time.realtimeSinceStartup, GameManager.CurrentState,
 			MenuControl.CurrentScreen != null ? MenuControl.CurrentScreen.name : "none",
-			scene.levelManager.TotalDistance, scene.gameManager.GemCount, scene.player.Speed));
+			scene.levelManager.TotalDistance, scene.gameManager.GemCount, scene.player.Speed,
+			scene.player.InsideTunnel ? "inside" : "outside"));
 	}
 }

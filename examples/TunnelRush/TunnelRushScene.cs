@@ -266,8 +266,9 @@ public class TunnelRushScene
 	}
 
 	/// <summary>
-	/// Section 0 runs behind the menus; sections 1 and 2 loop during a run. Section 1 starts
-	/// outside the tunnel and ends with a speed-up break; section 2 turns back inside.
+	/// Section 0 runs behind the menus; sections 1 and 2 loop during a run, each longer than the
+	/// tunnel ahead, so one section's switch block never spawns in the same frame as the next one's.
+	/// Section 1 starts outside the tunnel and ends with a speed-up break; section 2 turns back inside.
 	/// </summary>
 	private GameObject BuildLevel()
 	{
@@ -293,8 +294,8 @@ public class TunnelRushScene
 		sectionBreak.increaseFactor = 1.25f;
 
 		Section("Section0", level.transform, 10f, inside, null, plain);
-		Section("Section1", level.transform, 8f, outside, breakBlock, plain, gems, obstacle);
-		Section("Section2", level.transform, 8f, inside, null, plain, gems, obstacle);
+		Section("Section1", level.transform, 20f, outside, breakBlock, plain, gems, obstacle);
+		Section("Section2", level.transform, 20f, inside, null, plain, gems, obstacle);
 		return level;
 	}
 }

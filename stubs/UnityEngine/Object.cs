@@ -777,6 +777,15 @@ namespace UnityEngine
 
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 
+		public static void SetAcceleration(Vector3 tilt) { Input.accelerationValue = tilt; }
+
+		/// <summary>Replaces the current touches with touches at these screen positions.</summary>
+		public static void SetTouches(params Vector2[] positions)
+		{
+			Input.touches.Clear();
+			Input.touches.AddRange(positions.Select(p => new Touch { position = p }));
+		}
+
 		public static void Seed(int seed) { Random.InitState(seed); }
 
 		static void Broadcast(string message)

@@ -117,7 +117,7 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
-	/// <summary>Input as the host delivers it: axes are set through Host.SetAxis.</summary>
+	/// <summary>Input as the host delivers it: axes, tilt and touches are set through Host.</summary>
 	public static class Input
 	{
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();

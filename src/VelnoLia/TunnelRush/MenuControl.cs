@@ -256,6 +256,7 @@ namespace VelnoLia.TunnelRush {
 		/// <param name="newScreen">New screen.</param>
 		public static void AddScreen(GUIScreen newScreen){
 			instance.RegisterScreen(newScreen);
+			newScreen.CacheUIItems();
 		}
 
 		/// <summary>

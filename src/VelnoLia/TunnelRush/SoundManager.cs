@@ -62,12 +62,16 @@ namespace VelnoLia.TunnelRush
 		}
 
 		/// <summary>
-		/// Switches the looping music to the named clip; the same clip keeps playing.
+		/// Switches the looping music to the named clip, unmuffled; the same clip keeps playing.
 		/// </summary>
 		public static void PlayMusic(string clipName)
 		{
 			AudioClip clip = FindClip(clipName);
-			if (clip == null || (instance.musicSource.clip == clip && instance.musicSource.isPlaying))
+			if (clip == null)
+				return;
+
+			StopLowPassFilter();
+			if (instance.musicSource.clip == clip && instance.musicSource.isPlaying)
 				return;
 
 			instance.musicSource.clip = clip;
