@@ -17,8 +17,6 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		internal static string GameId;
-		internal static bool TestMode;
 		/// <summary>Stand-in only: the result the next shows end with (Finished unless a test picks another).</summary>
 		internal static ShowResult NextResult = ShowResult.Finished;
 		internal static int ShowCount;
@@ -32,8 +30,6 @@ namespace UnityEngine.Advertisements
 
 		public static void Initialize(string gameId, bool testMode)
 		{
-			GameId = gameId;
-			TestMode = testMode;
 			initialized = true;
 		}
 
@@ -70,8 +66,6 @@ namespace UnityEngine.Advertisements
 
 		internal static void Reset()
 		{
-			GameId = null;
-			TestMode = false;
 			NextResult = ShowResult.Finished;
 			ShowCount = 0;
 			LastPlacementId = null;

@@ -1,28 +1,22 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): an ad service that fills every load at once (or fails every load when Host.AdsFail) and shows ads synchronously. Not the real SDK.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
-
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 namespace GoogleMobileAds.Api
 {
 	public static class MobileAds
 	{
 		internal static bool Initialized;
-		internal static string AppId;
 
 		public static void Initialize(string appId)
 		{
 			Initialized = true;
-			AppId = appId;
 		}
 
 		/// <summary>Stand-in only: clears the SDK state, every ad's counters and the rewarded video singleton.</summary>
 		internal static void Reset()
 		{
 			Initialized = false;
-			AppId = null;
 			BannerView.Reset();
 			InterstitialAd.Reset();
 			RewardBasedVideoAd.Reset();
@@ -57,14 +51,10 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
+		public static readonly AdSize Banner = new AdSize();
 
-		internal readonly int Width, Height;
-
-		private AdSize(int width, int height)
+		private AdSize()
 		{
-			Width = width;
-			Height = height;
 		}
 	}
 
@@ -84,11 +74,7 @@ namespace GoogleMobileAds.Api
 	public class BannerView
 	{
 		internal static int LoadCount;
-		internal static readonly List<BannerView> Live = new List<BannerView>();
 
-		internal readonly string AdUnitId;
-		internal readonly AdSize Size;
-		internal readonly AdPosition Position;
 		internal bool Destroyed;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
@@ -99,10 +85,6 @@ namespace GoogleMobileAds.Api
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
-			AdUnitId = adUnitId;
-			Size = adSize;
-			Position = position;
-			Live.Add(this);
 		}
 
 		public void LoadAd(AdRequest request)
@@ -118,13 +100,11 @@ namespace GoogleMobileAds.Api
 		public void Destroy()
 		{
 			Destroyed = true;
-			Live.Remove(this);
 		}
 
 		internal static void Reset()
 		{
 			LoadCount = 0;
-			Live.Clear();
 		}
 	}
 
@@ -133,7 +113,6 @@ namespace GoogleMobileAds.Api
 		internal static int LoadCount;
 		internal static int ShowCount;
 
-		internal readonly string AdUnitId;
 		internal bool Destroyed;
 		private bool loaded;
 
@@ -145,7 +124,6 @@ namespace GoogleMobileAds.Api
 
 		public InterstitialAd(string adUnitId)
 		{
-			AdUnitId = adUnitId;
 		}
 
 		public void LoadAd(AdRequest request)
@@ -196,9 +174,7 @@ namespace GoogleMobileAds.Api
 
 		internal static int LoadCount;
 		internal static int ShowCount;
-		internal static int RewardCount;
 
-		internal string AdUnitId;
 		private bool loaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
@@ -228,7 +204,6 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			LoadCount++;
-			AdUnitId = adUnitId;
 			loaded = !Host.AdsFail;
 			MobileAds.Fill(this, OnAdLoaded, OnAdFailedToLoad);
 		}
@@ -249,7 +224,6 @@ namespace GoogleMobileAds.Api
 			ShowCount++;
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
 			OnAdStarted?.Invoke(this, EventArgs.Empty);
-			RewardCount++;
 			OnAdRewarded?.Invoke(this, new Reward());
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}
@@ -260,7 +234,6 @@ namespace GoogleMobileAds.Api
 			instance = null;
 			LoadCount = 0;
 			ShowCount = 0;
-			RewardCount = 0;
 		}
 	}
 }

@@ -48,29 +48,19 @@ public static class TalkingDataGA
 		ChannelId = null;
 		AccountId = null;
 		SessionCount = 0;
-		TDGAAccount.current = null;
 	}
 }
 
 public class TDGAAccount
 {
-	internal static TDGAAccount current;
-
-	internal readonly string accountId;
-
-	private TDGAAccount(string accountId)
+	private TDGAAccount()
 	{
-		this.accountId = accountId;
 	}
 
-	/// <summary>Makes accountId the current account; setting the same id again returns the same account.</summary>
+	/// <summary>Makes accountId the current account.</summary>
 	public static TDGAAccount SetAccount(string accountId)
 	{
-		if (current == null || current.accountId != accountId)
-		{
-			current = new TDGAAccount(accountId);
-		}
 		TalkingDataGA.AccountId = accountId;
-		return current;
+		return new TDGAAccount();
 	}
 }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -115,11 +114,9 @@ namespace UnityEngine
 	{
 		Sprite() { }
 
-		public Texture2D texture { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture };
+			return new Sprite();
 		}
 	}
 
@@ -183,8 +180,6 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-		readonly CancellationTokenSource cancel = new CancellationTokenSource();
-		volatile bool done;
 		byte[] data = new byte[0];
 		string errorText;
 
@@ -201,7 +196,6 @@ namespace UnityEngine
 				{
 					errorText = "Couldn't open file " + path + ": " + e.Message;
 				}
-				done = true;
 			}
 			else if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 			{
@@ -210,7 +204,6 @@ namespace UnityEngine
 			else
 			{
 				errorText = "<url> malformed";
-				done = true;
 			}
 		}
 
@@ -218,9 +211,9 @@ namespace UnityEngine
 		{
 			try
 			{
-				using (HttpResponseMessage response = await client.GetAsync(address, cancel.Token))
+				using (HttpResponseMessage response = await client.GetAsync(address))
 				{
-					byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token);
+					byte[] body = await response.Content.ReadAsByteArrayAsync();
 					if ((int)response.StatusCode >= 400)
 					{
 						errorText = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -230,15 +223,13 @@ namespace UnityEngine
 			}
 			catch (Exception e)
 			{
-				errorText = e is OperationCanceledException && !cancel.IsCancellationRequested ? "Request timeout" : e.Message;
+				errorText = e.Message;
 			}
-			done = true;
 		}
 
-		public bool isDone { get { return done; } }
-		public string error { get { return done ? errorText : null; } }
-		public byte[] bytes { get { return done ? data : new byte[0]; } }
-		public string text { get { return done ? Encoding.UTF8.GetString(data).TrimStart('\uFEFF') : string.Empty; } }
+		public string error { get { return errorText; } }
+		public byte[] bytes { get { return data; } }
+		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
 
 		public Texture2D texture
 		{
@@ -250,13 +241,7 @@ namespace UnityEngine
 			}
 		}
 
-		public void Dispose()
-		{
-			if (!done)
-			{
-				cancel.Cancel();
-			}
-		}
+		public void Dispose() { }
 	}
 
 	/// <summary>A mesh here carries only its bounds.</summary>
@@ -289,7 +274,6 @@ namespace UnityEngine
 				}
 				return shared;
 			}
-			set { shared = value; }
 		}
 	}
 
@@ -328,13 +312,12 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -347,7 +330,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 
 		public bool isPlaying
 		{
@@ -378,16 +360,6 @@ namespace UnityEngine
 			}
 			playedOneShots.Add(clip);
 		}
-
-		void OnEnable()
-		{
-			if (playOnAwake && clip != null)
-			{
-				Play();
-			}
-		}
-
-		void OnDisable() { playing = false; }
 	}
 
 	public sealed class AudioLowPassFilter : Behaviour

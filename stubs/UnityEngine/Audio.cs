@@ -25,26 +25,14 @@ namespace UnityEngine.Analytics
 {
 	public enum AnalyticsResult
 	{
-		Ok, InvalidData = 6
+		Ok
 	}
 
-	/// <summary>Records the custom events sent, in order, instead of sending them.</summary>
+	/// <summary>Takes the custom events and sends them nowhere.</summary>
 	public static class Analytics
 	{
-		internal static readonly List<string> sentEvents = new List<string>();
-
 		public static AnalyticsResult CustomEvent(string customEventName)
 		{
-			return CustomEvent(customEventName, null);
-		}
-
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
-		{
-			if (string.IsNullOrEmpty(customEventName))
-			{
-				return AnalyticsResult.InvalidData;
-			}
-			sentEvents.Add(customEventName);
 			return AnalyticsResult.Ok;
 		}
 	}

@@ -61,13 +61,6 @@ namespace UnityEngine
 		public float this[int index]
 		{
 			get { return index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
-			set
-			{
-				if (index == 0) x = value;
-				else if (index == 1) y = value;
-				else if (index == 2) z = value;
-				else throw new IndexOutOfRangeException("Invalid Vector3 index!");
-			}
 		}
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
@@ -128,14 +121,6 @@ namespace UnityEngine
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
-
-		public override bool Equals(object other) { return other is Vector4 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w); }
-		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-		public override string ToString()
-		{
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(" + x.ToString("F2", c) + ", " + y.ToString("F2", c) + ", " + z.ToString("F2", c) + ", " + w.ToString("F2", c) + ")";
-		}
 	}
 
 	/// <summary>Unit quaternion rotation; Euler angles follow Unity's order (z, then x, then y) in a left-handed frame.</summary>
@@ -153,7 +138,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return ToEuler(this); }
-			set { this = Euler(value); }
 		}
 
 		public Quaternion normalized
@@ -312,14 +296,6 @@ namespace UnityEngine
 				v.y + q.w * ty + (q.z * tx - q.x * tz),
 				v.z + q.w * tz + (q.x * ty - q.y * tx));
 		}
-
-		public override bool Equals(object other) { return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
-		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-		public override string ToString()
-		{
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(" + x.ToString("F5", c) + ", " + y.ToString("F5", c) + ", " + z.ToString("F5", c) + ", " + w.ToString("F5", c) + ")";
-		}
 	}
 
 	public struct Color
@@ -380,24 +356,14 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
-		public float width { get { return m_Width; } set { m_Width = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
-		public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
-		public float xMin { get { return m_X; } set { float old = xMax; m_X = value; m_Width = old - m_X; } }
-		public float yMin { get { return m_Y; } set { float old = yMax; m_Y = value; m_Height = old - m_Y; } }
-		public float xMax { get { return m_X + m_Width; } set { m_Width = value - m_X; } }
-		public float yMax { get { return m_Y + m_Height; } set { m_Height = value - m_Y; } }
-
-		public static bool operator ==(Rect a, Rect b) { return a.m_X == b.m_X && a.m_Y == b.m_Y && a.m_Width == b.m_Width && a.m_Height == b.m_Height; }
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-		public override bool Equals(object other) { return other is Rect r && this == r; }
-		public override int GetHashCode() { return HashCode.Combine(m_X, m_Y, m_Width, m_Height); }
-		public override string ToString()
-		{
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(x:" + m_X.ToString("F2", c) + ", y:" + m_Y.ToString("F2", c) + ", width:" + m_Width.ToString("F2", c) + ", height:" + m_Height.ToString("F2", c) + ")";
-		}
+		public float width { get { return m_Width; } }
+		public float height { get { return m_Height; } }
+		public Vector2 min { get { return new Vector2(xMin, yMin); } }
+		public Vector2 max { get { return new Vector2(xMax, yMax); } }
+		public float xMin { get { return m_X; } }
+		public float yMin { get { return m_Y; } }
+		public float xMax { get { return m_X + m_Width; } }
+		public float yMax { get { return m_Y + m_Height; } }
 	}
 
 	public struct Bounds
@@ -407,8 +373,8 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{
@@ -418,10 +384,6 @@ namespace UnityEngine
 
 		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
 		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-
-		public override bool Equals(object other) { return other is Bounds b && m_Center.Equals(b.m_Center) && m_Extents.Equals(b.m_Extents); }
-		public override int GetHashCode() { return HashCode.Combine(m_Center, m_Extents); }
-		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
 	}
 
 	public static class Mathf

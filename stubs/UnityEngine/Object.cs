@@ -68,11 +68,11 @@ namespace UnityEngine
 		public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target) { }
 
-		public static T Instantiate<T>(T original) where T : Object { return Clone(original, null, true, null); }
+		public static T Instantiate<T>(T original) where T : Object { return Clone(original, null); }
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return Clone(original, null, true, t =>
+			return Clone(original, t =>
 			{
 				t.position = position;
 				t.rotation = rotation;
@@ -81,22 +81,16 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Copies the whole hierarchy of a GameObject or Component with every component's fields, points the copies'
-		/// references into the copy where they led into the original, then wakes the copy as the engine does. Without a
-		/// parent the copy is a root object with the original's world position, rotation and scale.
+		/// references into the copy where they led into the original, then wakes the copy as the engine does. The copy
+		/// is a root object with the original's world position, rotation and scale.
 		/// </summary>
-		static T Clone<T>(T original, Transform parent, bool worldPositionStays, Action<Transform> place) where T : Object
+		static T Clone<T>(T original, Action<Transform> place) where T : Object
 		{
 			if (IsNull(original))
 			{
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			}
-			GameObject source = original as GameObject ?? (original as Component)?.go;
-			if (source is null)
-			{
-				Object copy = original.CloneRaw();
-				copy.name = original.name + "(Clone)";
-				return (T)copy;
-			}
+			GameObject source = original as GameObject ?? (original as Component).go;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = source.CloneTree(map);
 			foreach (Component copy in map.Values.OfType<Component>().Where(c => !(c is Transform)))
@@ -104,17 +98,10 @@ namespace UnityEngine
 				copy.Repoint(map);
 			}
 			root.name = source.name + "(Clone)";
-			if (worldPositionStays)
-			{
-				root.tr.localPosition = source.tr.position;
-				root.tr.localRotation = source.tr.rotation;
-				root.tr.localScale = source.tr.lossyScale;
-			}
+			root.tr.localPosition = source.tr.position;
+			root.tr.localRotation = source.tr.rotation;
+			root.tr.localScale = source.tr.lossyScale;
 			place?.Invoke(root.tr);
-			if (parent is object)
-			{
-				root.tr.SetParent(parent, worldPositionStays);
-			}
 			root.RefreshActive();
 			return (T)map[original];
 		}
@@ -551,17 +538,14 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A running coroutine. Yielding null (or any other value) resumes it next frame; yielding an object with a bool
-	/// isDone (WWW) waits until that is true; yielding an IEnumerator or a Coroutine resumes it as soon as that one ends.
+	/// A running coroutine. Yielding null (or any other value) resumes it next frame; a WWW is done already, as its
+	/// fetch ends inside its constructor.
 	/// </summary>
 	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		readonly IEnumerator routine;
 		internal bool done;
-		object waitFor;
-		PropertyInfo isDone;
-		Coroutine waiter;
 		int steppedFrame;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -570,22 +554,11 @@ namespace UnityEngine
 			this.routine = routine;
 		}
 
-		internal bool Ready
-		{
-			get
-			{
-				if (Time.frameCount <= steppedFrame)
-				{
-					return false;
-				}
-				return waitFor is Coroutine c ? c.done : isDone is null || (bool)isDone.GetValue(waitFor);
-			}
-		}
+		internal bool Ready { get { return Time.frameCount > steppedFrame; } }
 
 		internal void Advance()
 		{
 			steppedFrame = Time.frameCount;
-			waitFor = isDone = null;
 			bool more = false;
 			try
 			{
@@ -595,33 +568,7 @@ namespace UnityEngine
 			{
 				Debug.LogException(e);
 			}
-			if (done)
-			{
-				return;
-			}
-			if (!more)
-			{
-				done = true;
-				if (waiter is object && !waiter.done && waiter.waitFor == this)
-				{
-					waiter.Advance();
-				}
-				return;
-			}
-			object yielded = routine.Current;
-			PropertyInfo property = yielded?.GetType().GetProperty("isDone", BindingFlags.Public | BindingFlags.Instance);
-			if (property is object && property.PropertyType == typeof(bool))
-			{
-				waitFor = yielded;
-				isDone = property;
-				return;
-			}
-			Coroutine inner = yielded is IEnumerator nested ? owner.StartCoroutine(nested) : yielded as Coroutine;
-			if (inner is object)
-			{
-				waitFor = inner;
-				inner.waiter = this;
-			}
+			done |= !more;
 		}
 	}
 
@@ -828,8 +775,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Calls a message (any access, found through the class chain; given the value if it takes a parameter; a returned
-		/// IEnumerator runs as a coroutine). An exception is printed and the caller goes on. False when there is no method.
+		/// Calls a message (any access, found through the class chain; given the value if it takes a parameter). An
+		/// exception is printed and the caller goes on. False when there is no method.
 		/// </summary>
 		internal static bool Call(object target, string name, object value = null)
 		{
@@ -850,10 +797,7 @@ namespace UnityEngine
 			try
 			{
 				object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
-				if (method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null) is IEnumerator routine && target is MonoBehaviour mb)
-				{
-					mb.StartCoroutine(routine);
-				}
+				method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
 			}
 			catch (Exception e)
 			{

@@ -85,14 +85,6 @@ namespace UnityEngine
 			{
 				return;
 			}
-			for (Transform t = p; t is object; t = t.parentT)
-			{
-				if (ReferenceEquals(t, this))
-				{
-					Debug.LogError("Cannot make '" + name + "' a child of itself or of one of its children.");
-					return;
-				}
-			}
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
@@ -125,24 +117,16 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
-		/// <summary>Moves along the world axes, or (Space.Self) along this transform's rotated axes.</summary>
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+		/// <summary>Moves along this transform's rotated axes.</summary>
+		public void Translate(Vector3 translation)
 		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+			position += TransformDirection(translation);
 		}
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) { RotateBy(Quaternion.AngleAxis(angle, axis), relativeTo); }
-
-		void RotateBy(Quaternion q, Space relativeTo)
+		/// <summary>Turns about the axis in this transform's own space.</summary>
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
 		{
-			if (relativeTo == Space.Self)
-			{
-				localRotation = (localRotation * q).normalized;
-			}
-			else
-			{
-				rotation = (q * rotation).normalized;
-			}
+			localRotation = (localRotation * Quaternion.AngleAxis(angle, axis)).normalized;
 		}
 
 		internal override void ResetClone()

@@ -89,7 +89,7 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic { }
 
-	/// <summary>A label; its preferred size is measured at 0.6 font sizes per character and one font size per line.</summary>
+	/// <summary>A label; its preferred width is measured at 0.6 font sizes per character of the longest line.</summary>
 	public class Text : MaskableGraphic
 	{
 		string m_Text = string.Empty;
@@ -108,11 +108,6 @@ namespace UnityEngine.UI
 				}
 				return 0.6f * fontSize * longest;
 			}
-		}
-
-		public virtual float preferredHeight
-		{
-			get { return m_Text.Length == 0 ? 0f : fontSize * m_Text.Split('\n').Length; }
 		}
 	}
 
@@ -134,31 +129,9 @@ namespace UnityEngine.UI
 	{
 		public class ButtonClickedEvent : Events.UnityEvent
 		{
-			internal Button owner;
 		}
 
-		ButtonClickedEvent m_OnClick;
-
-		/// <summary>Listeners belong to this button: a copy made by Instantiate starts with none, as runtime listeners are not copied.</summary>
-		public ButtonClickedEvent onClick
-		{
-			get
-			{
-				if (m_OnClick == null || !ReferenceEquals(m_OnClick.owner, this))
-				{
-					m_OnClick = new ButtonClickedEvent { owner = this };
-				}
-				return m_OnClick;
-			}
-			set
-			{
-				m_OnClick = value;
-				if (value != null)
-				{
-					value.owner = this;
-				}
-			}
-		}
+		public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 	}
 
 	public class InputField : Selectable
@@ -175,7 +148,6 @@ namespace UnityEngine.UI
 		public enum FitMode { Unconstrained, MinSize, PreferredSize }
 
 		public FitMode horizontalFit { get; set; }
-		public FitMode verticalFit { get; set; }
 
 		protected virtual void OnEnable() { SetLayout(); }
 		protected virtual void LateUpdate() { SetLayout(); }
@@ -192,10 +164,6 @@ namespace UnityEngine.UI
 			if (horizontalFit != FitMode.Unconstrained)
 			{
 				size.x = horizontalFit == FitMode.PreferredSize && label != null ? label.preferredWidth : 0f;
-			}
-			if (verticalFit != FitMode.Unconstrained)
-			{
-				size.y = verticalFit == FitMode.PreferredSize && label != null ? label.preferredHeight : 0f;
 			}
 			rt.sizeDelta = size;
 		}
