@@ -506,6 +506,11 @@ public static class ImageFilters {
   /// <param name="kernel">Kernel.</param>
   private static float[][] normalizeKernel (float[][] kernel) {
     float sum = getSum(kernel);
+    // A kernel whose weights sum to 0 (outline, emboss, line kernels) cannot be scaled to 1 and is
+    // left untouched.
+    if ( Mathf.Approximately(sum, 0) ) {
+      return kernel;
+    }
     // A sum already within float tolerance of 1 leaves the kernel untouched.
     if ( !Mathf.Approximately(sum, 1) ) {
       for ( int y = 0; y < kernel.Length; y++ ) {
@@ -651,10 +656,9 @@ public static class ImageFilters {
           int relY = j - kSize / 2;
           for ( int k = 0; k < kSize; k++ ) {
             int relX = k - kSize / 2;
-            // The first kernel index is taken as the horizontal offset (k) and the second as the
-            // vertical one (j), so a kernel whose rows differ from its columns is applied
-            // transposed relative to how its literal is written.
-            newPixel += inPixels[getIndex(px + relX, py + relY, width, height)] * kernel[k][j];
+            // The first kernel index is the row (vertical offset j) and the second the column
+            // (horizontal offset k), as the kernel literals are written.
+            newPixel += inPixels[getIndex(px + relX, py + relY, width, height)] * kernel[j][k];
           }
         }
         outPixels[i] = newPixel;

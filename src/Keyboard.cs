@@ -219,13 +219,14 @@ public class Keyboard : MonoBehaviour
 	
 	public IEnumerator BackspaceRepeat (bool state)
 	{
-		// Repeating begins after a 0.5 s hold, then deletes one character every 0.06 s.
-		float autoType = Time.time + 0.5f;
+		// Repeating begins after a 0.5 s hold, then deletes one character every 0.06 s; real time
+		// keeps it repeating when timeScale is 0.
+		float autoType = Time.realtimeSinceStartup + 0.5f;
 
 		while (state) {
-			if (Time.time > autoType) {
+			if (Time.realtimeSinceStartup > autoType) {
 				PrintSymbol ("backspace");
-				autoType = Time.time + 0.06f;
+				autoType = Time.realtimeSinceStartup + 0.06f;
 			}
 			yield return null;
 		}

@@ -78,6 +78,7 @@ public class MoreGameChecker : MonoBehaviour
 						if (localmd5.Equals (remotemd5)) {
 								HasGames = true;
 								Debug.Log ("allreay the latest! No need to update!");
+								wwwMD5.Dispose ();
 								yield break;
 						}
 						remoteMd5Bytes = wwwMD5.bytes;
@@ -88,6 +89,7 @@ public class MoreGameChecker : MonoBehaviour
 								HasGames = true;
 						}
 						Debug.Log ("check md5 failed: " + wwwMD5.error);
+						wwwMD5.Dispose ();
 						yield break;
 				}
 				

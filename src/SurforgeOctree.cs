@@ -7,7 +7,7 @@ public class SurforgeOctree : SurforgeOctreeNode {
 
     public void ResetHalfSize(int size)
     {
-        this.halfSize = 512;
+        this.halfSize = size;
     }
 
     public override void Subdivide()

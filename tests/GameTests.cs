@@ -626,11 +626,13 @@ public class GameTests : EngineTest
 		Host.Run(0.6f);
 		Assert.Equal(0f, group.alpha);
 		Assert.False(go.activeSelf);
+		Assert.Equal(90f, panel.localEulerAngles.x, 2);
 
 		shown = false;
 		screen.Show(0f, MenuScreen.TransitionDirection.Forward, () => shown = true);
 		Assert.True(shown && go.activeSelf);
 		Assert.Equal(1f, group.alpha);
+		Assert.Equal(0f, panel.localEulerAngles.x, 2);
 		screen.Hide(0f);
 		Assert.False(go.activeSelf);
 		Assert.Equal(0f, group.alpha);

@@ -33,11 +33,11 @@ public class LibraryTests : EngineTest
 	}
 
 	[Fact]
-	public void ConvolutionUsesFirstIndexAsXClampsEdgesAndRepeatsPasses()
+	public void ConvolutionReadsKernelRowsAsYClampsEdgesAndRepeatsPasses()
 	{
 		Texture2D src = Tex(3, 1, new Color(0f, 0f, 0f, 1f), new Color(0.3f, 0f, 0f, 1f), new Color(0.9f, 0f, 0f, 1f));
-		// kernel[2][1]: horizontal offset +1, vertical 0, so each pixel takes its right neighbour
-		float[][] right = { new float[3], new float[3], new float[] { 0f, 1f, 0f } };
+		// kernel[1][2]: vertical offset 0, horizontal +1, so each pixel takes its right neighbour
+		float[][] right = { new float[3], new float[] { 0f, 0f, 1f }, new float[3] };
 		Texture2D once = ImageFilters.toConvolution(src, right, 1);
 		Near(0.3f, once.GetPixel(0, 0).r); Near(0.9f, once.GetPixel(2, 0).r); Near(1f, once.GetPixel(0, 0).a);
 		Near(0.9f, ImageFilters.toConvolution(src, right, 2).GetPixel(0, 0).r);
@@ -69,6 +69,9 @@ public class LibraryTests : EngineTest
 		float[][] k = { new float[] { 1f, 3f } };
 		Assert.Same(k, k.normalize());
 		Assert.Equal(new[] { 0.25f, 0.75f }, k[0]);
+		float[][] zeroSum = { new float[] { -1f, 1f } };
+		zeroSum.normalize();
+		Assert.Equal(new[] { -1f, 1f }, zeroSum[0]);
 		float[][] mean = ImageFilters.getIdentityMatrix(3);
 		float before = mean[1][1];
 		mean.normalize();
@@ -122,6 +125,10 @@ public class LibraryTests : EngineTest
 		a.SetSeed(42);
 		Assert.Equal(-1170105035, a.NextInt());
 		Assert.NotEqual(-1170105035, new LcgRandom(43).NextInt());
+		// a power-of-two bound takes the top bits (of -1170105035 here); a bound of 0 or less is refused
+		Assert.Equal(5, new LcgRandom(42).NextInt(8));
+		Assert.Throws<ArgumentException>(() => a.NextInt(0));
+		Assert.Throws<ArgumentException>(() => a.NextInt(-4));
 	}
 
 	[Fact]
@@ -154,6 +161,11 @@ public class LibraryTests : EngineTest
 		Assert.Equal(1, first[6].level);
 		root.Subdivide();
 		Assert.Same(first, root.children);
+
+		SurforgeOctree small = ScriptableObject.CreateInstance<SurforgeOctree>();
+		small.ResetHalfSize(8);
+		small.Subdivide();
+		Assert.Equal(4, small.children[0].halfSize);
 	}
 
 	[Fact]

@@ -146,6 +146,18 @@ public class ServiceTests : EngineTest
 		var store = new GTXTStorageLoc();
 		store.TxtComplete(new List<g.txt.TxtRow> { new g.txt.TXTFactory.TXTloc { id = "a", val = "Run {0}m\\n{1}!" }, new g.txt.TXTFactory.TXTloc { id = "a", val = "second" } });
 		Assert.Equal("Run 120m\nagain!", store.Get("a", 120, "again"));
+
+		// a file with an empty line and a line without a tab keeps the rows around them
+		using (var file = File.Create(Path.Combine(tmp, "rows.xtxt")))
+		{
+			file.Write(new byte[2]);
+			using var zip = new System.IO.Compression.GZipStream(file, System.IO.Compression.CompressionMode.Compress);
+			zip.Write(System.Text.Encoding.UTF8.GetBytes("id\tval\nfirst\tOne\n\norphan\nlast\tTwo\n"));
+		}
+		var rows = new GTXTStorageLoc();
+		g.txt.TXTFactory.Load(Path.Combine(tmp, "rows.xtxt"), rows, new g.txt.TXTFactory.TXTloc());
+		Assert.Equal(new[] { "first", "last" }, rows.mDataDic.Keys);
+		Assert.Equal("Two", rows.Get("last"));
 	}
 
 	[Fact]

@@ -519,7 +519,9 @@ namespace Shared.utils
 		}
 
 		public int NextInt (int bound) {
-			if (bound <= 0 && (bound & -bound) == bound) {
+			if (bound <= 0)
+				throw new ArgumentException ("bound must be positive");
+			if ((bound & -bound) == bound) {
 				return (int)((bound * (long)Next (IntBits - 1)) >> 31);
 			}
 			int _bits_, _val_;

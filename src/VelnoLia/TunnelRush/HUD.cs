@@ -59,7 +59,7 @@ namespace VelnoLia.TunnelRush {
 		{
 			RectTransform distRect = distText.GetComponent<RectTransform> ();
 
-            SimpleTweener.PropertyTween(() => distRect.localScale, (x) => distRect.localScale = x, 1.5f*Vector3.one, 0.5f)
+            SimpleTweener.PropertyTween(() => Vector3.one, (x) => distRect.localScale = x, 1.5f*Vector3.one, 0.5f)
            .Ease(Easing.EaseKick);
 		}
 

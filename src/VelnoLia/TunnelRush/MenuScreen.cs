@@ -45,6 +45,9 @@ namespace VelnoLia.TunnelRush {
 			// A fade of 0 is instant, and the callback runs synchronously.
 			if (fade == 0f) {
 				canvasGroup.alpha = 1f;
+				if (panel != null) {
+					panel.localEulerAngles = Vector3.zero;
+				}
 				if (callback != null) {
 					callback ();
 				}

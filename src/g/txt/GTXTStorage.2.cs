@@ -64,16 +64,17 @@ namespace g.txt
             for (int i = 0; i < lines.Length; i++)
             {
                 string l = lines[i];
-                // Only a trailing empty line is skipped; an empty line elsewhere becomes a row.
+                // A trailing empty line ends the reading; an empty line elsewhere is skipped below.
                 if (l.Equals(String.Empty) && i == lines.Length - 1) break;
 
                 String[] datum = l.Split("\t".ToCharArray());
-                // Line 0 is the header and yields no row.
+                // Line 0 is the header and yields no row; a line with fewer fields than the header,
+                // such as an empty line or one without a tab, yields none either.
                 if (i == 0)
                 {
                     fieldsName = datum;
                 }
-                else
+                else if (datum.Length >= fieldsName.Length)
                 {
                     // Each row is a memberwise clone of the template, so one template object is
                     // never shared between rows.

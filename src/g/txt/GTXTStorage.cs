@@ -73,7 +73,7 @@ public class GTXTStorageLoc : GTXTStorage
         {
             TXTFactory.TXTloc loc = mDataDic[id];
             string text = CleanStr(loc.val);
-            if (objs == null)
+            if (objs == null || objs.Length == 0)
             {
                 return text;
             }
