@@ -34,10 +34,10 @@ namespace Shared.utils
 		/// </summary>
 		public int Exchange(int newValue) {
 			while (true) {
-				int _temp_result_ = Read();
+				int current = Read();
 
-				if (CompareAndSet(_temp_result_, newValue))
-					return _temp_result_;
+				if (CompareAndSet(current, newValue))
+					return current;
 			}
 		}
 
@@ -51,61 +51,61 @@ namespace Shared.utils
 		/// </summary>
 		public int GetAndIncrement() {
 			while (true) {
-				int _temp_result_ = Read();
-				int _temp_result_next_ = _temp_result_ + 1;
+				int current = Read();
+				int next = current + 1;
 
-				if (CompareAndSet(_temp_result_, _temp_result_next_))
-					return _temp_result_;
+				if (CompareAndSet(current, next))
+					return current;
 			}
 		}
 
 		public int GetAndDecrement() {
 			while (true) {
-				int _temp_result_ = Read();
-				int _temp_result_next_ = _temp_result_ - 1;
+				int current = Read();
+				int next = current - 1;
 
-				if (CompareAndSet(_temp_result_, _temp_result_next_))
-					return _temp_result_;
+				if (CompareAndSet(current, next))
+					return current;
 			}
 		}
 
 		public int GetAndAdd(int delta) {
 			while (true) {
-				int _temp_result_ = Read();
-				int _temp_result_next_ = _temp_result_ + delta;
+				int current = Read();
+				int next = current + delta;
 
-				if (CompareAndSet(_temp_result_, _temp_result_next_))
-					return _temp_result_;
+				if (CompareAndSet(current, next))
+					return current;
 			}
 		}
 
 		public int IncrementAndGet() {
 			while (true) {
-				int _temp_result_ = Read();
-				int _temp_result_next_ = _temp_result_ + 1;
+				int current = Read();
+				int next = current + 1;
 
-				if (CompareAndSet(_temp_result_, _temp_result_next_))
-					return _temp_result_next_;
+				if (CompareAndSet(current, next))
+					return next;
 			}
 		}
 
 		public int DecrementAndGet() {
 			while (true) {
-				int _temp_result_ = Read();
-				int _temp_result_next_ = _temp_result_ - 1;
+				int current = Read();
+				int next = current - 1;
 
-				if (CompareAndSet(_temp_result_, _temp_result_next_))
-					return _temp_result_next_;
+				if (CompareAndSet(current, next))
+					return next;
 			}
 		}
 
 		public int AddAndGet(int delta) {
 			while (true) {
-				int _temp_result_ = Read();
-				int _temp_result_next_ = _temp_result_ + delta;
+				int current = Read();
+				int next = current + delta;
 
-				if (CompareAndSet(_temp_result_, _temp_result_next_))
-					return _temp_result_next_;
+				if (CompareAndSet(current, next))
+					return next;
 			}
 		}
 
@@ -138,8 +138,8 @@ namespace Shared.utils
 		/// Wraps the given array without copying, so the whole array counts as written and reading
 		/// starts at 0.
 		/// </summary>
-		public EndianBinaryStream(byte[] btyes) {
-			buffer = btyes;
+		public EndianBinaryStream(byte[] bytes) {
+			buffer = bytes;
 			length = buffer.Length;
 		}
 
@@ -184,15 +184,15 @@ namespace Shared.utils
 		/// Does not advance length, so every caller must add the count itself after the copy.
 		/// </summary>
 		private void CopyToBuffer(Array source, int sourceIndex, int count) {
-			int _length_ = length + count;
+			int newLength = length + count;
 
-			if (_length_ > buffer.Length)
+			if (newLength > buffer.Length)
 			{
 				// Grows to twice the needed size, for example 128 bytes full plus a 4-byte write
 				// gives a new 264-byte array.
-				byte[] _new_bytes_ = new byte[_length_ * 2];
-				buffer.CopyTo(_new_bytes_, 0);
-				buffer = _new_bytes_;
+				byte[] newBuffer = new byte[newLength * 2];
+				buffer.CopyTo(newBuffer, 0);
+				buffer = newBuffer;
 			}
 
 			Array.Copy(source, sourceIndex, buffer, length, count);
@@ -209,58 +209,58 @@ namespace Shared.utils
 		}
 
 		public void WriteFloat(float value) {
-			byte[] _tmp_bytes_ = BitConverter.GetBytes(value);
-			ApplyByteOrder(_tmp_bytes_);
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
+			byte[] bytes = BitConverter.GetBytes(value);
+			ApplyByteOrder(bytes);
+			CopyToBuffer(bytes, 0, bytes.Length);
 			length += 4;
 		}
 
 		public void WriteDouble(double value) {
-			byte[] _tmp_bytes_ = BitConverter.GetBytes(value);
-			ApplyByteOrder(_tmp_bytes_);
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
+			byte[] bytes = BitConverter.GetBytes(value);
+			ApplyByteOrder(bytes);
+			CopyToBuffer(bytes, 0, bytes.Length);
 			length += 8;
 		}
 
 		public void WriteBool(bool value) {
 			if (value) {
-				WriteSByte((sbyte)1);
+				WriteSByte(1);
 			}
 			else {
-				WriteSByte((sbyte)0);
+				WriteSByte(0);
 			}
 		}
 
 		public void WriteByte(byte value) {
-			byte[] _tmp_bytes_= new byte[1]{ value };
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
+			byte[] bytes = new byte[1]{ value };
+			CopyToBuffer(bytes, 0, bytes.Length);
 			length++;
 		}
 
 		public void WriteSByte(sbyte value) {
-			byte[] _tmp_bytes_ = new byte[1] { (byte)value };
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
+			byte[] bytes = new byte[1] { (byte)value };
+			CopyToBuffer(bytes, 0, bytes.Length);
 			length++;
 		}
 
 		public void WriteInt16(short value) {
-			byte[] _tmp_bytes_ = BitConverter.GetBytes(value);
-			ApplyByteOrder(_tmp_bytes_);
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
+			byte[] bytes = BitConverter.GetBytes(value);
+			ApplyByteOrder(bytes);
+			CopyToBuffer(bytes, 0, bytes.Length);
 			length += 2;
 		}
 
 		public void WriteInt32(int value) {
-			byte[] _tmp_bytes_ = BitConverter.GetBytes(value);
-			ApplyByteOrder(_tmp_bytes_);
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
+			byte[] bytes = BitConverter.GetBytes(value);
+			ApplyByteOrder(bytes);
+			CopyToBuffer(bytes, 0, bytes.Length);
 			length += 4;
 		}
 
 		public void WriteInt64(long value) {
-			byte[] _tmp_bytes_ = BitConverter.GetBytes(value);
-			ApplyByteOrder(_tmp_bytes_);
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
+			byte[] bytes = BitConverter.GetBytes(value);
+			ApplyByteOrder(bytes);
+			CopyToBuffer(bytes, 0, bytes.Length);
 			length += 8;
 		}
 
@@ -270,9 +270,9 @@ namespace Shared.utils
 		}
 
 		public void WriteSBytes(sbyte[] bytes) {
-			byte[] _tmp_bytes_ = Array.ConvertAll(bytes, a=>(byte)a);
-			CopyToBuffer(_tmp_bytes_, 0, _tmp_bytes_.Length);
-			length += _tmp_bytes_.Length;
+			byte[] unsignedBytes = Array.ConvertAll(bytes, a=>(byte)a);
+			CopyToBuffer(unsignedBytes, 0, unsignedBytes.Length);
+			length += unsignedBytes.Length;
 		}
 
 		public void WriteBytes(byte[] bytes, int offset, int count) {
@@ -298,9 +298,9 @@ namespace Shared.utils
 		/// </summary>
 		public void WriteString(string value) {
 			if (value != null) {
-				byte[] _tmp_bytes_ = Encoding.UTF8.GetBytes(value);
-				WriteInt16((short)_tmp_bytes_.Length);
-				WriteBytes(_tmp_bytes_);
+				byte[] bytes = Encoding.UTF8.GetBytes(value);
+				WriteInt16((short)bytes.Length);
+				WriteBytes(bytes);
 			}
 			else {
 				WriteInt16(-1);
@@ -316,15 +316,15 @@ namespace Shared.utils
 		}
 
 		public byte[] ToArray() {
-			byte[] _tmp_bytes_ = new byte[length];
-			Array.Copy(buffer, _tmp_bytes_, length);
-			return _tmp_bytes_;
+			byte[] bytes = new byte[length];
+			Array.Copy(buffer, bytes, length);
+			return bytes;
 		}
 
 		public byte ReadByte() {
-			byte _tmp_ = this.buffer[this.position];
+			byte value = this.buffer[this.position];
 			this.position++;
-			return _tmp_;
+			return value;
 		}
 
 		public bool ReadBool() {
@@ -337,117 +337,113 @@ namespace Shared.utils
 		}
 
 		public byte[] ReadBytes(int count) {
-			byte[] _tmp_ = new byte[count];
-			Array.Copy(this.buffer, this.position, _tmp_, 0, count);
+			byte[] bytes = new byte[count];
+			Array.Copy(this.buffer, this.position, bytes, 0, count);
 			this.position += count;
-			return _tmp_;
+			return bytes;
 		}
 
 		public sbyte[] ReadSBytes(int count) {
-			byte[] _tmp_ = new byte[count];
-			Array.Copy(this.buffer, this.position, _tmp_, 0, count);
+			byte[] bytes = new byte[count];
+			Array.Copy(this.buffer, this.position, bytes, 0, count);
 			this.position += count;
-			return Array.ConvertAll(_tmp_, a=>(sbyte)a);
+			return Array.ConvertAll(bytes, a=>(sbyte)a);
 		}
 
 		public short ReadInt16() {
-			byte[] _tmp_bytes_ = new byte[2];
-			Array.Copy(this.buffer, this.position, _tmp_bytes_, 0, 2);
-			ApplyByteOrder(_tmp_bytes_);
+			byte[] bytes = new byte[2];
+			Array.Copy(this.buffer, this.position, bytes, 0, 2);
+			ApplyByteOrder(bytes);
 			this.position += 2;
-			return BitConverter.ToInt16(_tmp_bytes_, 0);
+			return BitConverter.ToInt16(bytes, 0);
 		}
 
 		public int ReadInt32() {
-			byte[] _tmp_bytes_ = new byte[4];
-			Array.Copy(this.buffer, this.position, _tmp_bytes_, 0, 4);
-			ApplyByteOrder(_tmp_bytes_);
+			byte[] bytes = new byte[4];
+			Array.Copy(this.buffer, this.position, bytes, 0, 4);
+			ApplyByteOrder(bytes);
 			this.position += 4;
-			return BitConverter.ToInt32(_tmp_bytes_, 0);
+			return BitConverter.ToInt32(bytes, 0);
 		}
 
 		public long ReadInt64() {
-			byte[] _tmp_bytes_ = new byte[8];
-			Array.Copy(this.buffer, this.position, _tmp_bytes_, 0, 8);
-			ApplyByteOrder(_tmp_bytes_);
+			byte[] bytes = new byte[8];
+			Array.Copy(this.buffer, this.position, bytes, 0, 8);
+			ApplyByteOrder(bytes);
 			this.position += 8;
-			return BitConverter.ToInt64(_tmp_bytes_, 0);
+			return BitConverter.ToInt64(bytes, 0);
 		}
 
 		public float ReadFloat() {
-			byte[] _tmp_bytes_ = new byte[4];
-			Array.Copy(this.buffer, this.position, _tmp_bytes_, 0, 4);
-			ApplyByteOrder(_tmp_bytes_);
+			byte[] bytes = new byte[4];
+			Array.Copy(this.buffer, this.position, bytes, 0, 4);
+			ApplyByteOrder(bytes);
 			this.position += 4;
-			return BitConverter.ToSingle(_tmp_bytes_, 0);
+			return BitConverter.ToSingle(bytes, 0);
 		}
 
 		public double ReadDouble() {
-			byte[] _tmp_bytes_ = new byte[8];
-			Array.Copy(this.buffer, this.position, _tmp_bytes_, 0, 8);
-			ApplyByteOrder(_tmp_bytes_);
+			byte[] bytes = new byte[8];
+			Array.Copy(this.buffer, this.position, bytes, 0, 8);
+			ApplyByteOrder(bytes);
 			this.position += 8;
-			return BitConverter.ToDouble(_tmp_bytes_, 0);
+			return BitConverter.ToDouble(bytes, 0);
 		}
 
 		public string ReadString() {
 			short len = ReadInt16();
 			// A prefix of -1 gives back null, matching how WriteString stores null.
 			if (len == -1) return null;
-			byte[] _tmp_bytes_ = new byte[len];
-			Array.Copy(this.buffer, this.position, _tmp_bytes_, 0, len);
+			byte[] bytes = new byte[len];
+			Array.Copy(this.buffer, this.position, bytes, 0, len);
 			this.position += len;
-			return Encoding.UTF8.GetString(_tmp_bytes_);
+			return Encoding.UTF8.GetString(bytes);
 		}
 	}
 
 	internal class GZipCompressor {
 		public static byte[] Compress(byte[] data) {
-			MemoryStream _output_stream_ = new MemoryStream();
-			GZipOutputStream _gzip_output_stream_ = new GZipOutputStream(_output_stream_);
-			_gzip_output_stream_.Write(data, 0, data.Length);
+			MemoryStream output = new MemoryStream();
+			GZipOutputStream gzip = new GZipOutputStream(output);
+			gzip.Write(data, 0, data.Length);
 			// Close writes the gzip trailer, so it must come before ToArray; ToArray still works
 			// after the MemoryStream is closed.
-			_gzip_output_stream_.Close();
-			byte[] _tmp_bytes_ = _output_stream_.ToArray();
-			return _tmp_bytes_;
+			gzip.Close();
+			return output.ToArray();
 		}
 
 		public static byte[] Compress(byte[] data, int offset, int count) {
-			MemoryStream _output_stream_ = new MemoryStream();
-			GZipOutputStream _gzip_output_stream_ = new GZipOutputStream(_output_stream_);
-			_gzip_output_stream_.Write(data, offset, count);
-			_gzip_output_stream_.Close();
-			byte[] _tmp_bytes_ = _output_stream_.ToArray();
-			return _tmp_bytes_;
+			MemoryStream output = new MemoryStream();
+			GZipOutputStream gzip = new GZipOutputStream(output);
+			gzip.Write(data, offset, count);
+			gzip.Close();
+			return output.ToArray();
 		}
 
 		public static byte[] Decompress(byte[] data) {
-			GZipInputStream _gzip_input_stream_ = new GZipInputStream(new MemoryStream(data));
-			MemoryStream _output_stream_ = new MemoryStream();
-			int _num_ = 0;
-			byte[] _buffer_ = new byte[4096];
+			GZipInputStream gzip = new GZipInputStream(new MemoryStream(data));
+			MemoryStream output = new MemoryStream();
+			int read = 0;
+			byte[] buffer = new byte[4096];
 
 			// Read returns 0 only at the end of the stream, so the loop copies all output in
 			// 4096-byte chunks.
-			while ((_num_=_gzip_input_stream_.Read(_buffer_, 0, _buffer_.Length)) != 0) {
-				_output_stream_.Write(_buffer_, 0, _num_);
+			while ((read=gzip.Read(buffer, 0, buffer.Length)) != 0) {
+				output.Write(buffer, 0, read);
 			}
-			byte[] _tmp_bytes_ = _output_stream_.ToArray();
-			return _tmp_bytes_;
+			return output.ToArray();
 		}
 
 		public static byte[] Decompress(byte[] data, int offset, int count) {
-			GZipInputStream _gzip_input_stream_ = new GZipInputStream(new MemoryStream(data, offset, count));
-			MemoryStream _output_stream_ = new MemoryStream();
-			int _num_ = 0;
-			byte[] _buffer_ = new byte[4096];
+			GZipInputStream gzip = new GZipInputStream(new MemoryStream(data, offset, count));
+			MemoryStream output = new MemoryStream();
+			int read = 0;
+			byte[] buffer = new byte[4096];
 
-			while ((_num_=_gzip_input_stream_.Read(_buffer_, 0, _buffer_.Length)) != 0) {
-				_output_stream_.Write(_buffer_, 0, _num_);
+			while ((read=gzip.Read(buffer, 0, buffer.Length)) != 0) {
+				output.Write(buffer, 0, read);
 			}
-			byte[] _tmp_bytes_ = _output_stream_.ToArray();
-			return _tmp_bytes_;
+			return output.ToArray();
 		}
 	}
 
@@ -472,8 +468,7 @@ namespace Shared.utils
 		}
 
 		private static long NextSeedUniquifier() {
-			long _tmp_ = seedUniquifier;
-			return _tmp_ * 181783497276652981L;
+			return seedUniquifier * 181783497276652981L;
 		}
 
 		private static long InitialScramble(long value) {
@@ -489,13 +484,12 @@ namespace Shared.utils
 		}
 
 		protected int Next(int bits) {
-			long _tmp_ = seed;
-			long _seed_ = _tmp_ * Multiplier + Addend &
+			long nextSeed = seed * Multiplier + Addend &
 				Mask;
-			this.seed = _seed_;
+			this.seed = nextSeed;
 			// Returns the top bits of the 48-bit state, for example Next(1) gives bit 47 as 0 or
 			// 1.
-			return (int)((uint)(_seed_ >> (48 - bits)));
+			return (int)(nextSeed >> (48 - bits));
 		}
 
 		public void NextBytes (byte[] bytes) {
@@ -503,13 +497,13 @@ namespace Shared.utils
 			int len = bytes.Length;
 
 			while(i < len) {
-				int _rnd_ = NextInt();
-				int _max_ = Math.Min (len - i, 4);
+				int random = NextInt();
+				int count = Math.Min (len - i, 4);
 
 				// Fills up to four bytes from one value, lowest byte first, then shifts right by 8
 				// for the next byte.
-				for (int j = _max_; j-- > 0; _rnd_ >>= 8) {
-					bytes[i++] = (byte)(_rnd_);
+				for (int j = count; j-- > 0; random >>= BitsPerByte) {
+					bytes[i++] = (byte)random;
 				}
 			}
 		}
@@ -524,12 +518,12 @@ namespace Shared.utils
 			if ((bound & -bound) == bound) {
 				return (int)((bound * (long)Next (IntBits - 1)) >> 31);
 			}
-			int _bits_, _val_;
+			int bits, value;
 			do {
-				_bits_ = Next (IntBits - 1);
-				_val_ = _bits_ % bound;
-			} while (_bits_ - _val_ + (bound - 1) < 0);
-			return _val_;
+				bits = Next (IntBits - 1);
+				value = bits % bound;
+			} while (bits - value + (bound - 1) < 0);
+			return value;
 		}
 
 		public bool NextBoolean() {
