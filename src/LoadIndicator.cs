@@ -11,8 +11,8 @@ public void Start(){ }
 public void Update(){
 		// Only the z rotation is replaced each frame, derived from Time.time; x and y are
 		// preserved.
-		float num = -Mathf.PingPong( (Time.time * this.angle) * this.speed , this.angle  );
-		Vector3 eulerAngles= base.GetComponent<RectTransform>().localEulerAngles;eulerAngles.z = num;
+		float angleZ = -Mathf.PingPong( (Time.time * this.angle) * this.speed , this.angle  );
+		Vector3 eulerAngles= base.GetComponent<RectTransform>().localEulerAngles;eulerAngles.z = angleZ;
 
 base.GetComponent<RectTransform>().localEulerAngles = eulerAngles;
 

@@ -9,7 +9,7 @@ public void Start(){ }
 public void Update(){
 		// labelScore starts at 0, so a best score of 0 never writes the label.
 		if (this.labelScore != BrGlobals.bestScore) {
-			this.GetComponent<Text>().text = Sys.AAAAAAAAAAAAAAAAAAAAAg(BrGlobals.bestScore.ToString());
+			this.GetComponent<Text>().text = Sys.LabelText(BrGlobals.bestScore.ToString());
 			this.labelScore = BrGlobals.bestScore;
 		}
 }

@@ -16,7 +16,7 @@ public static class Sys
 	/// <summary>
 	/// Label text for a shown value; the text is handed back as it is.
 	/// </summary>
-	public static string AAAAAAAAAAAAAAAAAAAAAg(string text)
+	public static string LabelText(string text)
 	{
 		return text;
 	}

@@ -8,15 +8,14 @@ public class TextCaret : MonoBehaviour {
 	}
 public void Start(){ }
 public void Update(){
-		float num = 0f;
+		float alpha = 0f;
 		// Time.time*2 bounces over 0..0.8 in an 0.8 s cycle, so alpha is 0.6 for 0.4 s, then 0 for
 		// 0.4 s.
 		if (Mathf.PingPong(Time.time * 2f, 0.8f) > 0.4f){
-			num = 0.6f;
+			alpha = 0.6f;
 		}
-		float a = num;
 		Color color = base.GetComponent<Image>().color;
-		color.a = a;
+		color.a = alpha;
 		base.GetComponent<Image>().color = color;
 
 }

@@ -2,7 +2,6 @@ using System.IO;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using g.txt;
 using System.Text;
 using Shared.utils;
 
@@ -10,7 +9,7 @@ namespace g.txt
 {
     public abstract class GTXTStorage
     {
-        public abstract void TxtComplete(List<g.txt.TxtRow> dataList);
+        public abstract void TxtComplete(List<TxtRow> dataList);
 
         /// <summary>
         /// base load method
@@ -19,7 +18,7 @@ namespace g.txt
         /// <param name="storage">storage that receives the parsed rows</param>
         /// <param name="gtxt">template sheet class</param>
         /// <param name="executer">data adapter</param>
-        internal static void ReadTXT(String path, GTXTStorage storage, g.txt.TxtRow gtxt, ReadRowExecuter executer)
+        internal static void ReadTXT(String path, GTXTStorage storage, TxtRow gtxt, ReadRowExecuter executer)
         {
             FileStream fs = File.OpenRead(path);
             Byte[] fileData = new Byte[fs.Length];
@@ -29,34 +28,34 @@ namespace g.txt
             ReadTXT(fileData, storage, gtxt, executer);
         }
 
-        internal static void ReadTXT(byte[] fileData, GTXTStorage storage, g.txt.TxtRow gtxt, ReadRowExecuter executer)
+        internal static void ReadTXT(byte[] fileData, GTXTStorage storage, TxtRow gtxt, ReadRowExecuter executer)
         {
             // The first two bytes are keys, cast through sbyte, so a key byte of 0xFF becomes -1
             // and the XOR flips all 32 bits.
-            int num4 = (sbyte)fileData[0];
-            int num5 = (sbyte)fileData[1];
+            int headKey = (sbyte)fileData[0];
+            int tailKey = (sbyte)fileData[1];
             byte[] dst = new byte[fileData.Length - 2];
             Array.Copy(fileData, 2, dst, 0, dst.Length);
             // The first and last four bytes of the payload are read big-endian, XORed with a key
             // each, and written back big-endian before decompression.
             Array.Reverse(dst, 0, 4);
             Array.Reverse(dst, dst.Length - 4, 4);
-            int num = BitConverter.ToInt32(dst, 0);
-            int num2 = BitConverter.ToInt32(dst, dst.Length - 4);
-            num ^= num4;
-            num2 ^= num5;
-            dst[0] = (byte)(num >> 0x18);
-            dst[1] = (byte)(num >> 0x10);
-            dst[2] = (byte)(num >> 8);
-            dst[3] = (byte)(num >> 0);
-            dst[dst.Length - 4] = (byte)(num2 >> 0x18);
-            dst[dst.Length - 3] = (byte)(num2 >> 0x10);
-            dst[dst.Length - 2] = (byte)(num2 >> 8);
-            dst[dst.Length - 1] = (byte)(num2 >> 0);
+            int head = BitConverter.ToInt32(dst, 0);
+            int tail = BitConverter.ToInt32(dst, dst.Length - 4);
+            head ^= headKey;
+            tail ^= tailKey;
+            dst[0] = (byte)(head >> 0x18);
+            dst[1] = (byte)(head >> 0x10);
+            dst[2] = (byte)(head >> 8);
+            dst[3] = (byte)(head >> 0);
+            dst[dst.Length - 4] = (byte)(tail >> 0x18);
+            dst[dst.Length - 3] = (byte)(tail >> 0x10);
+            dst[dst.Length - 2] = (byte)(tail >> 8);
+            dst[dst.Length - 1] = (byte)(tail >> 0);
             dst = GZipCompressor.Decompress(dst);
             string fullText = System.Text.Encoding.UTF8.GetString(dst);
 
-            List<g.txt.TxtRow> dataList = new List<g.txt.TxtRow>();
+            List<TxtRow> dataList = new List<TxtRow>();
             // Only '\n' splits lines, so a '\r' from CRLF endings stays at the end of the last
             // field.
             String[] lines = fullText.Split("\n".ToCharArray());
@@ -78,7 +77,7 @@ namespace g.txt
                 {
                     // Each row is a memberwise clone of the template, so one template object is
                     // never shared between rows.
-                    g.txt.TxtRow dra = (g.txt.TxtRow)gtxt.Clone();
+                    TxtRow dra = (TxtRow)gtxt.Clone();
                     executer(dra, fieldsName, datum);
                     dataList.Add(dra);
                 }
