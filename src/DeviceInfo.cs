@@ -150,8 +150,7 @@ public class DeviceInfo
         {
             if (ToolClass == null)
             {
-                AndroidJavaClass toolClass = new AndroidJavaClass("com.selrora.common.Tool");
-                ToolClass = toolClass;
+                ToolClass = new AndroidJavaClass("com.selrora.common.Tool");
             }
         }
     }

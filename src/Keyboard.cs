@@ -85,9 +85,8 @@ public class Keyboard : MonoBehaviour
 		}
 		
 		// Snaps to the exact end position because the last frame may leave t slightly off 1.
-		float y0 = halfHeight;
 		Vector2 pos0 = keybRT.anchoredPosition;
-		pos0.y = y0;
+		pos0.y = halfHeight;
 		keybRT.anchoredPosition = pos0;
 		
 		blocker.SetActive (false);
@@ -127,9 +126,8 @@ public class Keyboard : MonoBehaviour
 			yield return null;
 		}
 		
-		float y0 = -halfHeight;
 		Vector2 pos0 = keybRT.anchoredPosition;
-		pos0.y = y0;
+		pos0.y = -halfHeight;
 		keybRT.anchoredPosition = pos0;
 		
 		this.gameObject.SetActive (false);
@@ -152,11 +150,11 @@ public class Keyboard : MonoBehaviour
 			foreach (Transform item in keyboard.transform) {
 				foreach (Transform subItem in item) {
 					if (subItem.name.Equals ("Text")) {
-						string finalStr = ((Text)subItem.GetComponent (typeof(Text))).text.ToLower ();
+						string finalStr = subItem.GetComponent<Text> ().text.ToLower ();
 						if (isShiftPressed) {
-							finalStr = ((Text)subItem.GetComponent (typeof(Text))).text.ToUpper ();	
+							finalStr = subItem.GetComponent<Text> ().text.ToUpper ();	
 						}
-						((Text)subItem.GetComponent (typeof(Text))).text = finalStr;
+						subItem.GetComponent<Text> ().text = finalStr;
 					}
 					
 					// The shift key's picture is darkened while shift is on.
@@ -165,7 +163,7 @@ public class Keyboard : MonoBehaviour
 						if (isShiftPressed) {
 							c = new Color32 (45, 45, 45, 255);
 						}
-						((Image)subItem.GetComponent (typeof(Image))).color = c;
+						subItem.GetComponent<Image> ().color = c;
 					}
 				}
 			}

@@ -49,8 +49,7 @@ public class MoreGameChecker : MonoBehaviour
 
 		public static string GetAppleLocalPath ()
 		{
-				string path = Path.Combine (GetCacheDir (), Path.GetFileName (appleUrl));
-				return path;
+				return Path.Combine (GetCacheDir (), Path.GetFileName (appleUrl));
 		}
 
 		private IEnumerator ToCheckMoreGame ()

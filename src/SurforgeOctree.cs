@@ -25,7 +25,7 @@ public class SurforgeOctree : SurforgeOctreeNode {
                     
                     // Each child center is the table offset scaled by half the parent's half-size;
                     // with halfSize 512 that scale is 256.
-                    children[i].center = center + boundsOffsetTable[i] * (((float)this.halfSize) * 0.5f) ;
+                    children[i].center = center + boundsOffsetTable[i] * (this.halfSize * 0.5f) ;
                     // The int cast truncates, so an odd halfSize of 5 gives children 2.
                     children[i].halfSize = (int)(this.halfSize * 0.5f);
 

@@ -34,12 +34,12 @@ namespace MIConvexHull
         {
             if (item.Previous != null)
                 item.Previous.Next = item.Next;
-            else if (item.Previous == null)
+            else
                 this.first = item.Next;
 
             if (item.Next != null)
                 item.Next.Previous = item.Previous;
-            else if (item.Next == null)
+            else
                 this.last = item.Previous;
 
             item.Next = null;

@@ -87,9 +87,9 @@ namespace VelnoLia.TunnelRush {
 		private void Start(){
 			// Start runs after every Awake, so all screens are registered and hidden before they
 			// cache UI items.
-			for(int confInt=0; confInt<screens.Length; confInt++){
-				screens[confInt].CacheUIItems();
-				screens[confInt].OnBeforeOpen();
+			for(int i=0; i<screens.Length; i++){
+				screens[i].CacheUIItems();
+				screens[i].OnBeforeOpen();
 			}
 		}
 		
@@ -265,10 +265,7 @@ namespace VelnoLia.TunnelRush {
 		/// <returns><c>true</c> if the specified newScreen exists; otherwise, <c>false</c>.</returns>
 		/// <param name="newScreen">New screen.</param>
 		public static bool HasScreen(GUIScreen newScreen){
-			if(instance.screenLookup.ContainsKey( ((newScreen)).name))
-				return true;
-			else
-				return false;
+			return instance.screenLookup.ContainsKey(newScreen.name);
 		}
 
 		/// <summary>

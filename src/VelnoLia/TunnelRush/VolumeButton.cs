@@ -31,7 +31,7 @@ namespace VelnoLia.TunnelRush
             
             // Spreads the steps evenly from 0 to 1, wrapping from full volume to mute; at least
             // two sprites are needed.
-            float vol = (float)(index) / (float)(sprites.Length-1);
+            float vol = (float)index / (sprites.Length-1);
             
             SetVolume(vol);
         }
