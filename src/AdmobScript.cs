@@ -208,9 +208,9 @@ public partial class AdmobScript : MonoBehaviour
 
         // Fires once when the time set by DelayedShowAd is reached. A newer call before then
         // replaces the deadline.
-        if (bIntersticialSuccess && Time.realtimeSinceStartup >= enableCallback)
+        if (bDelayedShowPending && Time.realtimeSinceStartup >= delayedShowTime)
         {
-            bIntersticialSuccess = false;
+            bDelayedShowPending = false;
             ShowAd();
         }
     }
@@ -395,16 +395,16 @@ public partial class AdmobScript : MonoBehaviour
         }
     }
 
-    private float enableCallback = 0f;
-    private bool bIntersticialSuccess = false;
+    private float delayedShowTime = 0f;
+    private bool bDelayedShowPending = false;
     /// <summary>
     /// Calling this again before the delay ends moves the deadline. Only one delayed show is ever
     /// pending.
     /// </summary>
     public void DelayedShowAd(float time)
     {
-        bIntersticialSuccess = true;
-        enableCallback = Time.realtimeSinceStartup + time;
+        bDelayedShowPending = true;
+        delayedShowTime = Time.realtimeSinceStartup + time;
     }
 
     public void OnInterstitialLoaded(object sender, System.EventArgs args)

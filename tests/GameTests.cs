@@ -300,9 +300,9 @@ public class GameTests : EngineTest
 
 		AdmobScript ads = Object.FindObjectOfType<AdmobScript>();
 		Host.Run(0.4f);
-		Assert.True(Field<bool>(ads, "bIntersticialSuccess"));
+		Assert.True(Field<bool>(ads, "bDelayedShowPending"));
 		Host.Run(0.2f);
-		Assert.False(Field<bool>(ads, "bIntersticialSuccess"));
+		Assert.False(Field<bool>(ads, "bDelayedShowPending"));
 		Assert.Equal("ReviveScreen", Screen);
 	}
 
@@ -417,9 +417,9 @@ public class GameTests : EngineTest
 		Assert.Equal("PauseMenu", Screen);
 		float distance = scene.levelManager.TotalDistance;
 		AdmobScript ads = Object.FindObjectOfType<AdmobScript>();
-		Assert.True(Field<bool>(ads, "bIntersticialSuccess"));
+		Assert.True(Field<bool>(ads, "bDelayedShowPending"));
 		Host.Run(0.35f);
-		Assert.False(Field<bool>(ads, "bIntersticialSuccess"));
+		Assert.False(Field<bool>(ads, "bDelayedShowPending"));
 		Assert.Equal(distance, scene.levelManager.TotalDistance);
 
 		Press("Resume");

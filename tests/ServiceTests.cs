@@ -302,7 +302,7 @@ public class ServiceTests : EngineTest
 		SetStatic(typeof(AdmobScript), "localAdInterChance", -10);
 		AdmobScript.ShowRewardedAdWithFallback(1f, results.Add);
 		Assert.Equal((1, 1), (results.Count, RewardBasedVideoAd.ShowCount));
-		Assert.True(Field<bool>(ads, "bIntersticialSuccess"));
+		Assert.True(Field<bool>(ads, "bDelayedShowPending"));
 	}
 
 	[Fact]

@@ -56,7 +56,7 @@ namespace VelnoLia.TunnelRush
         private Text text;
         private CanvasGroup canvasGroup;
         private Tween transitionTween;
-        private Tween delayTween;
+        private Tween fadeTween;
         private Vector2 startPos;
         private Vector3 startScale;
         private Vector2 animInPos;
@@ -273,10 +273,10 @@ namespace VelnoLia.TunnelRush
             }
             //Stop current transitions (so we can't animate in and out at the same time)
             SimpleTweener.Cancel(transitionTween);
-            SimpleTweener.Cancel(delayTween);
+            SimpleTweener.Cancel(fadeTween);
 
             //Clear tweens
-            delayTween = null;
+            fadeTween = null;
             transitionTween = null;
 
             //No animation
@@ -304,7 +304,7 @@ namespace VelnoLia.TunnelRush
                 SetAlpha(0);
 
                 //Create fade tween
-                delayTween = SimpleTweener.PropertyTween<float>(() => GetStartAlpha(),
+                fadeTween = SimpleTweener.PropertyTween<float>(() => GetStartAlpha(),
                                                                                  x => SetAlpha(x),
                                                                                  startAlpha,
                                                                                  transitionTime)
@@ -316,7 +316,7 @@ namespace VelnoLia.TunnelRush
                     // Only a plain Fade reports completion from the fade tween. Every other fading
                     // type also has a scale or slide tween that carries the callback, so the
                     // callback fires once, not twice.
-                    delayTween.OnCompleted(callback);
+                    fadeTween.OnCompleted(callback);
                 }
             }
             else
@@ -381,10 +381,10 @@ namespace VelnoLia.TunnelRush
         void AnimateOut(AnimType animType, float transitionTime, float delay, Easing easing, Vector2 outPos, Callback callback)
         {
             SimpleTweener.Cancel(transitionTween);
-            SimpleTweener.Cancel(delayTween);
+            SimpleTweener.Cancel(fadeTween);
 
             //Clear tweens
-            delayTween = null;
+            fadeTween = null;
             transitionTween = null;
 
             //No animation
@@ -403,7 +403,7 @@ namespace VelnoLia.TunnelRush
             if (fading)
             {
                 //Create fade tween
-                delayTween = SimpleTweener.PropertyTween<float>(() => GetStartAlpha(),
+                fadeTween = SimpleTweener.PropertyTween<float>(() => GetStartAlpha(),
                                                                           x => SetAlpha(x),
                                                                           0, 
                                                                           transitionTime)
@@ -414,7 +414,7 @@ namespace VelnoLia.TunnelRush
                 {
                     // As in AnimateIn, the fade tween carries the callback only when no scale or
                     // slide tween also runs, so completion is reported once.
-                    delayTween.OnCompleted(callback);
+                    fadeTween.OnCompleted(callback);
                 }
             }
 

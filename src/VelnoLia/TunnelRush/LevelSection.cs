@@ -161,17 +161,17 @@ namespace VelnoLia.TunnelRush
 			Transform levelBlockInactive = inactiveBlocks.GetChild( index );
 
 			// Instantiate from inactive into active
-			Transform levelBlockGO = Instantiate<Transform>( levelBlockInactive );
-			levelBlockGO.SetParent( activeBlocks );
+			Transform levelBlockTransform = Instantiate<Transform>( levelBlockInactive );
+			levelBlockTransform.SetParent( activeBlocks );
 			// Blocks are placed at distancePoints so each new one butts against the end of the
 			// previous one.
-			levelBlockGO.position = Vector3.forward * initialDistance;
+			levelBlockTransform.position = Vector3.forward * initialDistance;
 
 			if ( randomiseRotation )
-				levelBlockGO.localEulerAngles = UnityEngine.Random.Range( 0, 8 ) * 45f * Vector3.forward;
+				levelBlockTransform.localEulerAngles = UnityEngine.Random.Range( 0, 8 ) * 45f * Vector3.forward;
 
 			// Update local stats
-			LevelBlock levelBlock = levelBlockGO.GetComponent<LevelBlock>();
+			LevelBlock levelBlock = levelBlockTransform.GetComponent<LevelBlock>();
 			blocksInstantiated++;
 
 			return levelBlock;
