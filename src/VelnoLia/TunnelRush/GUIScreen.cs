@@ -19,7 +19,7 @@ namespace VelnoLia.TunnelRush {
 
 		private int pendingTransitions;
 
-		private SimpleTween.Callback onOutCompleted;
+		private SimpleTween.Callback onCompleted;
 
 		private GameObject storedFocusItem;
 
@@ -69,7 +69,7 @@ namespace VelnoLia.TunnelRush {
 			// Counts down to zero through ItemTransitionComplete; items flagged dontWaitForItem
 			// are subtracted up front so they never hold up completion.
 			pendingTransitions = aniItems.Length;
-			onOutCompleted = complete;
+			onCompleted = complete;
 
 			if (direction == TransitionDirection.Forward)
 				storedFocusItem = defaultUIItem;
@@ -103,7 +103,7 @@ namespace VelnoLia.TunnelRush {
 			}
 
 			pendingTransitions = aniItems.Length;
-			onOutCompleted = complete;
+			onCompleted = complete;
 
 			if (aniItems.Length > 0) {
 				for (int i = 0; i < aniItems.Length; i++) {
@@ -131,8 +131,8 @@ namespace VelnoLia.TunnelRush {
 				
 				OnOpened ();
 
-				if (onOutCompleted != null)
-					onOutCompleted ();
+				if (onCompleted != null)
+					onCompleted ();
 			}
 		}
 
@@ -143,8 +143,8 @@ namespace VelnoLia.TunnelRush {
 			if (pendingTransitions <= 0) {
 				OnClosed ();
 
-				if (onOutCompleted != null)
-					onOutCompleted ();
+				if (onCompleted != null)
+					onCompleted ();
 
 				gameObject.SetActive (false);
 			}

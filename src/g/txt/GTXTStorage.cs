@@ -77,9 +77,9 @@ namespace g.txt
                 {
                     // Each row is a memberwise clone of the template, so one template object is
                     // never shared between rows.
-                    TxtRow dra = (TxtRow)gtxt.Clone();
-                    executer(dra, fieldsName, datum);
-                    dataList.Add(dra);
+                    TxtRow row = (TxtRow)gtxt.Clone();
+                    executer(row, fieldsName, datum);
+                    dataList.Add(row);
                 }
             }
 

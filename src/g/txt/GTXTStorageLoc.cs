@@ -30,20 +30,20 @@ public class GTXTStorageLoc : GTXTStorage
     {
         foreach (var data in dataList)
         {
-            TXTFactory.TXTloc draTXT = data as TXTFactory.TXTloc;
-            if (draTXT == null)
+            TXTFactory.TXTloc row = data as TXTFactory.TXTloc;
+            if (row == null)
             {
                 continue;
             }
 
             // DataDic에 등록된 id값과 중복된 Data가 있는지 확인.
-            if (mDataDic.ContainsKey(draTXT.id) == false)
+            if (mDataDic.ContainsKey(row.id) == false)
             {
-                mDataDic.Add(draTXT.id, draTXT);
+                mDataDic.Add(row.id, row);
             }
             else
             {
-                Debug.Log("Found DUPLICATE id: "+draTXT.id);
+                Debug.Log("Found DUPLICATE id: "+row.id);
             }
         }
         // Instance is set only after all rows are added.
